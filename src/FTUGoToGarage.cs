@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class FTUGoToGarage : FTUStep
+{
+    public override void PrepareStep()
+    {
+        PostGamePanel postGamePanel = Singleton<PanelManager>.Instance.GetPanel<PostGamePanel>();
+        postGamePanel.ConfigureForForcedGarage();
+    }
+
+    public override void CompleteStep()
+    {
+        PostGamePanel postGamePanel = Singleton<PanelManager>.Instance.GetPanel<PostGamePanel>();
+        postGamePanel.ConfigureForNormal();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class FixRotation : MonoBehaviour
+{
+    private static Quaternion rotation = Quaternion.identity;
+
+    private void LateUpdate()
+    {
+        transform.rotation = rotation;
+    }
+}

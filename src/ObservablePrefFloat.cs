@@ -1,0 +1,29 @@
+using TorvaRa;
+
+/// <summary>
+/// Represents a float stored in player prefs.
+/// </summary>
+public class ObservablePrefFloat : ObservablePref<float>
+{
+    public ObservablePrefFloat()
+    {
+
+    }
+
+    public ObservablePrefFloat(string key, float defaultValue = 0f)
+        : base(key, defaultValue)
+    {
+
+    }
+
+    protected override void LoadPref()
+    {
+        value = MKPlayerPrefs.GetFloat(key, defaultValue);
+    }
+
+    protected override void SavePref()
+    {
+        MKPlayerPrefs.SetFloat(key, value);
+        MKPlayerPrefs.Save(true);
+    }
+}

@@ -1,0 +1,72 @@
+using TMPro;
+using UnityEngine;
+
+public class PostGameGarageCell : PostGameCell
+{
+    protected enum GroupNames
+    {
+        Ready,
+        NeedCoins
+    }
+
+    [SerializeField]
+    private TextMeshProUGUI coinsRequiredText;
+    [SerializeField]
+    private BetterButton garageButton;
+
+    protected override void Init()
+    {
+        Singleton<PlayerManager>.Instance.PlayerCoins.AddObserver(new ValueChangedEvent(CoinAmountChanged));
+    }
+
+    private void CoinAmountChanged()
+    {
+        CalculateGarageStatus();
+    }
+
+    public override bool ShouldHideCompletely()
+    {
+        return false;
+    }
+
+    protected override void PrepareCell()
+    {
+        // Set content groups to hidden
+        foreach (Animator anim in contentGroups)
+        {
+            anim.SetTrigger("HideInstant");
+        }
+
+        CalculateGarageStatus(true);
+    }
+
+    private void CalculateGarageStatus(bool firstCheck = false)
+    {
+        if (Singleton<PlayerManager>.Instance.PlayerCoins >= 100)
+        {
+            SelectContentGroup((int)GroupNames.Ready, firstCheck);
+            garageButton.Pulsing = true;
+        }
+        else
+        {
+            coinsRequiredText.text = (100 - Singleton<PlayerManager>.Instance.PlayerCoins) + " to go! <sprite name=\"Coin\">";
+
+            SelectContentGroup((int)GroupNames.NeedCoins, firstCheck);
+        }
+    }
+
+    public void GarageButtonPressed()
+    {
+        Singleton<FTUManager>.Instance.FTUTriggerOccured(FTUManager.FTUTriggers.GarageButtonPressed);
+
+        Singleton<Game>.Instance.RestartGame();
+
+        Singleton<PanelManager>.Instance.ShowPanel<GachaPurchasePanel>();
+    }
+
+    public void ForceHighlightGarageButton(bool highlight)
+    {
+        Debug.Log("FORCE HIGHLIGHT GARAGE: " + highlight);
+        garageButton.Pulsing = highlight;
+    }
+}

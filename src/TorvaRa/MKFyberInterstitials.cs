@@ -1,0 +1,5 @@
+using C2FL.Utilities;
+
+namespace TorvaRa
+{
+}
