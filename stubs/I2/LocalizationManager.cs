@@ -113,6 +113,7 @@ namespace I2.Loc
 
         public static List<string> GetAllLanguages(bool SkipDisabled = true)
         {
+            InitializeIfNeeded();
             return Sources.SelectMany(s => s.mLanguages).Distinct().ToList();
         }
 
@@ -175,7 +176,7 @@ namespace I2.Loc
         public static void ApplyLocalizationParams(ref string translation, GameObject root)
         {
             if (translation == null) return;
-            var managers = (root != null ? root.GetComponents<Component>().OfType<ILocalizationParamsManager>() : Enumerable.Empty<ILocalizationParamsManager>()).Concat(ParamManagers).ToList();
+            var managers = (root != null ? root.GetComponents<ILocalizationParamsManager>() : new ILocalizationParamsManager[0]).Concat(ParamManagers).ToList();
             translation = Regex.Replace(translation, @"\{\[(.*?)\]\}", m =>
                 managers.Select(p => p.GetParameterValue(m.Groups[1].Value)).FirstOrDefault(v => v != null) ?? m.Value);
         }
