@@ -244,10 +244,20 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
         public static ScriptableObject CreateInstance(Type type)
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            var so = New(type);
             so.name = "";
             Engine.CallOptional(so, "Awake");
             Engine.CallOptional(so, "OnEnable");
+            return so;
+        }
+
+        // Like the engine, a type without a parameterless constructor is made without running its own.
+        internal static ScriptableObject New(Type type)
+        {
+            var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            if (type.GetConstructor(flags, null, Type.EmptyTypes, null) != null) return (ScriptableObject)Activator.CreateInstance(type, true);
+            var so = (ScriptableObject)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            typeof(ScriptableObject).GetConstructor(flags, null, Type.EmptyTypes, null).Invoke(so, null);
             return so;
         }
     }
@@ -388,7 +398,7 @@ namespace UnityEngine
         {
             if (original is ScriptableObject so)
             {
-                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
+                var copy = ScriptableObject.New(so.GetType());
                 var m = new Dictionary<Object, Object>();
                 CopyFields(so, copy, m);
                 copy.name = so.name + "(Clone)";

@@ -68,7 +68,7 @@ namespace UnityEngine
                         if (doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("m_Script", out var script))
                         {
                             var type = FindType(script.GetString());
-                            var asset = (ScriptableObject)Activator.CreateInstance(type, true);
+                            var asset = ScriptableObject.New(type);
                             asset.name = name;
                             loaded[path] = asset;
                             Engine.CallOptional(asset, "Awake");
