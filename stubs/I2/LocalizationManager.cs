@@ -73,7 +73,8 @@ namespace I2.Loc
             set
             {
                 InitializeIfNeeded();
-                if (value == currentLanguage || !HasLanguage(value)) return;
+                value = FindLanguage(value, true);
+                if (value == null || value == currentLanguage) return;
                 PlayerPrefs.SetString("I2 Language", value);
                 SelectLanguage(value);
                 LocalizeAll(true);
