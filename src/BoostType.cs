@@ -1,13 +1,9 @@
 /*
  * Lists every boost kind the game can apply during a run.
  */
-using Boosts;
 using UnityEngine;
-using TorvaRa.Ads;
-using Core;
 using TorvaRa;
 using TorvaRa.Audio;
-using TorvaRa.ButtonAnimations;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -82,7 +82,7 @@ public class CharacterManager : Singleton<CharacterManager> {
     BoostType passiveBoostType = selectedCharacter.PassiveBoost.Type;
 
     switch (passiveBoostType) {
-      case BoostType.Passive_ExtraCoins:
+      case BoostType.Score:
         // only activate pickup if player has lost due to no lives left.
         // there can be occasions where the player die event is sent but we don't want the passive to be added.
         if (!Game.Instance.IsPlaying && (int)Game.Instance.Score > 0) {

@@ -18,9 +18,9 @@ public class CharacterObject : ScriptableObject
     public const int MaxLevel = 7;
     [SerializeField] Boost passiveBoost = null;
     [SerializeField] Boost activeBoost = null;
-    [SerializeField] Category category = Category.Player;
-    [SerializeField] CarModel model = CarModel.Hatchback;
-    [SerializeField] Status status = Status.Common;
+    [SerializeField] Category category = Category.Bakery;
+    [SerializeField] CarModel model = CarModel.BuddyBuggy;
+    [SerializeField] Status status = Status.Normal;
 
     [SerializeField] Poolable player = null;
 

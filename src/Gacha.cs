@@ -2,18 +2,11 @@
  * Defines the shared car model, status and category labels used to sort and describe collectible
  * prize-machine items.
  */
-using C2FL.Utilities;
 using I2.Loc;
 using UnityEngine.Serialization;
-using Lean.Transition;
 using TorvaRa;
-using TorvaRa.Ads;
 using TorvaRa.Analytics;
 using TorvaRa.Audio;
-using TorvaRa.ButtonAnimations;
-using TorvaRa.CSharpExtensions;
-using TorvaRa.Microtransactions;
-using MKCommon;
 using UnityEngine.UI;
 
 

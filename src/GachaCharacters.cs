@@ -4,6 +4,5 @@
 using I2.Loc;
 using TorvaRa;
 using TorvaRa.Audio;
-using TorvaRa.CSharpExtensions;
 
 public delegate float GachaCharacterParameterFunction(CharacterObject character);

@@ -253,7 +253,7 @@ public class GachaManager : Singleton<GachaManager>
             var currentLevel = (int)character.Level;
             if (currentLevel > lastLevel)
             {
-                info.unlockType = lastLevel == 0 ? GachaPieceUnlockType.NewCharacter : GachaPieceUnlockType.CompletePuzzle;
+                info.unlockType = lastLevel == 0 ? GachaPieceUnlockType.UnlockCar : GachaPieceUnlockType.LevelUpCar;
                 info.appliedPiecesMask = character.CompletePiecesMask;
             }
             else

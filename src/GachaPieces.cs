@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using TorvaRa;
 using TorvaRa.Analytics;
 using TorvaRa.Audio;
-using TorvaRa.ButtonAnimations;
 
 public enum GachaPieceUnlockType {
     DuplicatePiece,

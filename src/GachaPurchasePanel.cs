@@ -199,7 +199,7 @@ public class GachaPurchasePanel : Panel
 
         foreach(var info in pieces)
         {
-            if(info.unlockType >= GachaPieceUnlockInfo.UnlockType.Unlocked)
+            if(info.unlockType >= GachaPieceUnlockType.LevelUpCar)
             {
                 PanelManager.Instance.GetPanel<MainMenuPanel>().ScrollToCharacter(info.character);
             }

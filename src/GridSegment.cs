@@ -3,7 +3,6 @@
  */
 using System;
 using UnityEngine;
-using AllIn1SpriteShader;
 
 public enum SegmentTransitionType
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 
-using DarkTonic.MasterAudio;
 using I2.Loc;
 public class MessagePanel : Panel 
 {

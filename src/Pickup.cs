@@ -3,7 +3,6 @@
  * against in one place.
  */
 using System;
-using Boosts;
 using UnityEngine;
 using TorvaRa;
 using Random = UnityEngine.Random;

@@ -6,7 +6,6 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
-using TorvaRa.Billing;
 using TorvaRa;
 
 public interface IPurchaseEventsListener

@@ -97,7 +97,7 @@ public class SegmentAsset : ScriptableObject
             if (cell.isRoad)
             {
                 counts.roadCount += 1;
-                if (cell.pickup == PickupType.None)
+                if (cell.pickup == PickupType.Pellet)
                 {
                     counts.pelletCount += 1;
                 }

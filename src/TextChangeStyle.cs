@@ -3,7 +3,6 @@
  * the new value in scaled or unscaled time, or stays as it is.
  */
 using TorvaRa.Audio;
-using Prime31;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@
  * Pairs an AudioSource with a recorded volume, and lists what happens to a source after a fade
  * ends.
  */
-using C2FL.Utilities;
 using UnityEngine.Events;
 
 namespace TorvaRa

@@ -1,4 +1,3 @@
-using C2FL.Utilities;
 
 namespace TorvaRa
 {
