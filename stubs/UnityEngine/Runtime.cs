@@ -263,7 +263,19 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; } = true;
-        internal virtual float Radius => 0.5f;
+        // A sphere has a radius; a box has half extents (axis-aligned, rotation ignored).
+        internal virtual float Radius => 0;
+        internal virtual Vector3 Extents => Vector3.zero;
+        internal Vector3 Center => transform.position;
+
+        internal bool Overlaps(Collider o)
+        {
+            Vector3 d = o.Center - Center, e = Extents + o.Extents;
+            float r = Radius + o.Radius;
+            // The box part is grown by the other's box; what is left is compared with the radii.
+            var gap = new Vector3(Mathf.Max(0, Mathf.Abs(d.x) - e.x), Mathf.Max(0, Mathf.Abs(d.y) - e.y), Mathf.Max(0, Mathf.Abs(d.z) - e.z));
+            return r > 0 ? gap.sqrMagnitude < r * r : gap == Vector3.zero && (Mathf.Abs(d.x) < e.x && Mathf.Abs(d.y) <= e.y && Mathf.Abs(d.z) < e.z);
+        }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         // Each frame a collider with a Rigidbody that starts to overlap another active collider
@@ -278,7 +290,7 @@ namespace UnityEngine
                     Collider a = all[i], b = all[j];
                     if (a.transform.root == b.transform.root && a.attachedRigidbody == b.attachedRigidbody) continue;
                     if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-                    if (Vector3.Distance(a.transform.position, b.transform.position) >= a.Radius + b.Radius) continue;
+                    if (!a.Overlaps(b)) continue;
                     now.Add((a, b));
                     if (contacts.Contains((a, b))) continue;
                     Send(a, b);
@@ -306,7 +318,7 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size { get; set; } = Vector3.one;
-        internal override float Radius => Mathf.Max(size.x * transform.lossyScale.x, size.z * transform.lossyScale.z) / 2;
+        internal override Vector3 Extents => Vector3.Scale(size, transform.lossyScale) / 2;
     }
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
@@ -342,7 +354,7 @@ namespace UnityEngine
 
         static readonly List<Animator> all = new List<Animator>();
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        readonly Dictionary<string, State> states = new Dictionary<string, State>();
+        Dictionary<string, State> states = new Dictionary<string, State>(); // shared by clones, like a controller
         State current;
         float elapsed;
 
