@@ -118,7 +118,6 @@ public class Player : Vehicle
                 Singleton<PlayerManager>.Instance.AddCoins(bigCoinAmount);
                 break;
             case Tag.PowerPellet:
-            case Tag.ScoreMultiplier:
                 SetActiveBoostTime();
                 Singleton<CharacterManager>.Instance.ActiveBoostPowerup.Timer.StartCounting();
                 break;

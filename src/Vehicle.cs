@@ -28,7 +28,7 @@ public abstract class Vehicle : Poolable
     /// <summary>
     /// The way the car faces; it follows direction whenever the vehicle starts along a new one.
     /// </summary>
-    public int DirectionIndex
+    protected int DirectionIndex
     {
         get { return directionIndex; }
         set
