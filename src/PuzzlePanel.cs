@@ -1,0 +1,33 @@
+/*
+ * The puzzle boards of the cars, one per car in a scrolling row. Shown over the main menu, it
+ * snaps to the selected car; while hidden it skips the scrolling, as the next show snaps anyway.
+ */
+using DG.Tweening;
+using UnityEngine;
+
+public class PuzzlePanel : Panel {
+
+	[SerializeField]
+	private PuzzleScrollController puzzleScrollController;
+
+	protected override void OnShow() {
+		puzzleScrollController.SnapToItem(Singleton<CharacterManager>.Instance.SelectedIndex);
+	}
+
+	public void ScrollToItem(int index, TweenCallback onComplete = null) {
+		if (gameObject.activeInHierarchy) {
+			puzzleScrollController.ScrollToItem(index, onComplete);
+		} else if (onComplete != null) {
+			onComplete();
+		}
+	}
+
+	public Transform GetPuzzleBoard(int index) {
+		return puzzleScrollController.GetPuzzleBoard(index);
+	}
+
+	// The boards belong to the main menu, so the back key is the main menu's.
+	public override void OnBackButtonPressed() {
+		Singleton<PanelManager>.Instance.GetPanel<MainMenuPanel>().OnBackButtonPressed();
+	}
+}

@@ -1,0 +1,8 @@
+using TorvaRa;
+
+public class SettingsPanel : Panel {
+
+	public void RestorePurchasesPressed() {
+		MKIAPManager.RestorePurchases();
+	}
+}
