@@ -9,7 +9,6 @@ namespace TorvaRa
 {
     public abstract class MKAdModule
     {
-        private bool fetching;
         private Action onSuccess;
         private Action<string> onFail;
 
@@ -19,19 +18,17 @@ namespace TorvaRa
         protected abstract void FetchAd();
         protected abstract void ShowAd();
 
+        // A request whose answer never came must not stop the next, so asking while one is out
+        // asks again.
         public void Fetch()
         {
-            if (fetching || AdAvailable()) return;
-            fetching = true;
-            FetchAd();
+            if (!AdAvailable()) FetchAd();
         }
 
         public void Show(Action onSuccess, Action<string> onFail)
         {
             if (!AdAvailable())
             {
-                // Asked with nothing ready: a request may have been lost, so ask again.
-                fetching = false;
                 Fetch();
                 if (onFail != null) onFail("No ad available");
                 return;
@@ -41,14 +38,13 @@ namespace TorvaRa
             ShowAd();
         }
 
-        protected void OnFetchSuccess()
+        // Hooks for a module that tracks its requests; an ad is asked for again on the next use.
+        protected virtual void OnFetchSuccess()
         {
-            fetching = false;
         }
 
-        protected void OnFetchFailed()
+        protected virtual void OnFetchFailed()
         {
-            fetching = false;
         }
 
         protected void OnAdWatchSuccess()
