@@ -2,6 +2,7 @@
  * The puzzle boards of the cars, one per car in a scrolling row. Shown over the main menu, it
  * snaps to the selected car; while hidden it skips the scrolling, as the next show snaps anyway.
  */
+using System.Collections;
 using DG.Tweening;
 using UnityEngine;
 
@@ -11,7 +12,14 @@ public class PuzzlePanel : Panel {
 	private PuzzleScrollController puzzleScrollController;
 
 	protected override void OnShow() {
-		puzzleScrollController.SnapToItem(Singleton<CharacterManager>.Instance.SelectedIndex);
+		StartCoroutine(SnapToSelected(Singleton<CharacterManager>.Instance.SelectedIndex));
+	}
+
+	// Snaps now, and again at frame end once the layout has placed any boards made for new cars.
+	IEnumerator SnapToSelected(int index) {
+		puzzleScrollController.SnapToItem(index);
+		yield return new WaitForEndOfFrame();
+		puzzleScrollController.SnapToItem(index);
 	}
 
 	public void ScrollToItem(int index, TweenCallback onComplete = null) {
