@@ -1,6 +1,6 @@
 /*
- * Rewarded ads for the game: the ad module is made, configured and asked for an ad on first use,
- * and asks for the next one after each ad.
+ * Rewarded ads for the game: the ad module is made and configured on first use, and asked for an
+ * ad whenever none is ready (on the first question, after each ad, and when one was wanted).
  */
 using System;
 using UnityEngine;
@@ -19,7 +19,6 @@ namespace TorvaRa
                 {
                     module = new FyberAdModule();
                     module.Configure();
-                    module.Fetch();
                 }
                 return module;
             }
