@@ -49,7 +49,7 @@ public class Host
     {
         var go = Find(path);
         if (go == null) return "no such object: " + path;
-        if (UIBlocker.Instance != null && UIBlocker.Instance.IsBlocking) return "blocked";
+        if (Scenes.Blocker != null && Scenes.Blocker.activeInHierarchy) return "blocked";
         var e = new PointerEventData(null) { position = go.transform.position };
         ExecuteEvents.ExecuteHierarchy(go, e, ExecuteEvents.pointerDownHandler);
         Frame();
@@ -122,13 +122,12 @@ public class Host
     public string Show()
     {
         var sb = new StringBuilder();
-        var panels = PanelManager.Instance != null ? PanelManager.Instance.GetComponentsInChildren<Panel>() : new Panel[0];
-        var roots = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.GetComponent<Canvas>() != null);
-        sb.AppendLine("scene " + Engine.SceneName);
-        foreach (var root in roots)
-            foreach (Transform child in root)
-                if (child.gameObject.activeInHierarchy)
-                    sb.AppendLine("[" + child.name + "] " + string.Join(" | ", Texts(child.gameObject)));
+        sb.AppendLine("scene " + Engine.SceneName + (Scenes.Blocker != null && Scenes.Blocker.activeInHierarchy ? " (blocked)" : ""));
+        // The panels, or on the splash screen the canvas' children.
+        var canvas = UnityEngine.Object.FindObjectOfType<Canvas>();
+        foreach (Transform child in canvas.transform)
+            if (child.gameObject.activeInHierarchy && (PanelManager.Instance == null || child.GetComponent<Panel>() != null))
+                sb.AppendLine("[" + child.name + "] " + string.Join(" | ", Texts(child.gameObject)));
         if (Engine.GUILabels.Count > 0) sb.AppendLine("gui " + string.Join(" ", Engine.GUILabels));
         if (Game.Instance != null && Player.Instance != null && Game.Instance.IsInGame) Maze(sb);
         if (PlayerManager.Instance != null)

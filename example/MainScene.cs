@@ -56,7 +56,7 @@ static partial class Scenes
 
     static GameObject Single<T>() where T : MonoBehaviour
     {
-        var go = Make(typeof(T).Name, null, false);
+        var go = Make(typeof(T).Name, ui: false);
         go.Add<T>();
         return go;
     }
@@ -65,20 +65,20 @@ static partial class Scenes
 
     static GameObject BuildGame()
     {
-        var game = Make("Game", null, false);
-        var camera = Make("GameCamera", game.transform, false);
+        var game = Make("Game", ui: false);
+        var camera = Make("GameCamera", game.transform, ui: false);
         camera.tag = "MainCamera";
         camera.Add<Camera>();
-        var vcam = Make("GameVirtualCamera", game.transform, false).Add<Cinemachine.CinemachineVirtualCamera>();
-        var crash = Make("CrashVirtualCamera", game.transform, false).Add<Cinemachine.CinemachineVirtualCamera>();
+        var vcam = Make("GameVirtualCamera", game.transform, ui: false).Add<Cinemachine.CinemachineVirtualCamera>();
+        var crash = Make("CrashVirtualCamera", game.transform, ui: false).Add<Cinemachine.CinemachineVirtualCamera>();
 
-        var clouds = Make("Clouds", game.transform, false);
+        var clouds = Make("Clouds", game.transform, ui: false);
         clouds.tag = Tag.Clouds;
         clouds.layer = Layer.Clouds;
         clouds.Add<BoxCollider>("size", new Vector3(60, 1, 1));
         clouds.Add<Clouds>();
 
-        var player = Make("Player", game.transform, false);
+        var player = Make("Player", game.transform, ui: false);
         player.tag = Tag.Player;
         player.layer = Layer.Player;
         player.Add<SphereCollider>("radius", 0.4f);
@@ -101,25 +101,25 @@ static partial class Scenes
 
     static GameObject BuildGarage()
     {
-        var garage = Make("Garage", null, false);
-        var camera = Make("GarageCamera", garage.transform, false).Add<Camera>();
-        var car = Make("GaragePlayer", garage.transform, false).Add<GaragePlayer>();
+        var garage = Make("Garage", ui: false);
+        var camera = Make("GarageCamera", garage.transform, ui: false).Add<Camera>();
+        var car = Make("GaragePlayer", garage.transform, ui: false).Add<GaragePlayer>();
         garage.Add<GarageScene>("garageCamera", camera, "garagePlayerInstance", car);
         return garage;
     }
 
     static GameObject BuildCharacters()
     {
-        var manager = Make("CharacterManager", null, false);
-        var powerups = Make("Powerups", manager.transform, false);
-        foreach (var boost in activeBoosts) Make(boost, powerups.transform, false).Add<Powerup>();
+        var manager = Make("CharacterManager", ui: false);
+        var powerups = Make("Powerups", manager.transform, ui: false);
+        foreach (var boost in activeBoosts) Make(boost, powerups.transform, ui: false).Add<Powerup>();
         manager.Add<CharacterManager>("powerupParent", powerups.transform);
         return manager;
     }
 
     static GameObject BuildGacha()
     {
-        var go = Make("GachaManager", null, false);
+        var go = Make("GachaManager", ui: false);
         var weights = new[] { 1f, 1f, 0.5f, 0.5f, 0.5f, 2f };
         go.Add<GachaManager>("parameters", weights.Select(w => new GachaCharacterParameter { Weight = w }).ToArray(),
             "highestPriorityChance", 2f, "linearPoint", 0.5f, "duplicateRerollDecrement", 0.5f);
@@ -128,23 +128,23 @@ static partial class Scenes
 
     static GameObject BuildFTU()
     {
-        var go = Make("FTUManager", null, false);
+        var go = Make("FTUManager", ui: false);
         go.Add<FTUManager>("ftuSteps", Resources.LoadAll<FTUStep>("FTU"));
         return go;
     }
 
     static GameObject BuildHand()
     {
-        var go = Make("FTUHand", null, false);
-        var hand = Make("Hand", go.transform, false);
+        var go = Make("FTUHand", ui: false);
+        var hand = Make("Hand", go.transform, ui: false);
         go.Add<FTUHandManager>("hand", hand.transform);
         return go;
     }
 
     static GameObject BuildCanvas()
     {
-        var canvas = Make("Canvas", null, false);
-        var ui = Make("UICamera", canvas.transform, false).Add<Camera>();
+        var canvas = Make("Canvas");
+        var ui = Make("UICamera", canvas.transform, ui: false).Add<Camera>();
         canvas.Add<Canvas>("worldCamera", ui);
         Rect("SwipeArea", canvas.transform, 1080, 1920).Add<Touchable>().gameObject.Add<SwipeManager>();
         var t = canvas.transform;
@@ -205,7 +205,7 @@ static partial class Scenes
         Text("Status", ads.transform);
         Button("WatchAd", ads.transform, null, "Watch Ad");
         var tester = ads.Add<AdWatchTester>("adNotAvailable", Color.black, "adReady", Color.white);
-        ads.GetComponentInChildren<BetterButton>().OnClickHandler.AddListener(tester.WatchAd);
+        ads.GetComponentInChildren<BetterButton>(true).OnClickHandler.AddListener(tester.WatchAd);
         ads.SetActive(Debug.isDebugBuild);
 
         var transition = Make("Transition", t);

@@ -32,3 +32,58 @@
  * CoinStorm.coinPoolable, coinPurplePoolable Prefabs/UI/Coin, Prefabs/UI/CoinPurple: Poolable with
  *   a RectTransform.
  */
+using System.Linq;
+using UnityEngine;
+using static Build;
+
+static class Prefabs
+{
+    static readonly string[] cars = { "Cupcake", "Lemonade", "Popsicle", "Taco", "Watermelon", "Lollipop", "Pretzel", "FlashyFashionista" };
+    static readonly string[] masks = { "Solid", "InnerCorner", "Edge", "Corner", "Channel", "End", "Pillar", "Road", "InvalidRoad", "InvalidWall" };
+
+    /// <summary>A blank placeholder prefab under Prefabs/path.</summary>
+    static GameObject Prefab<T>(string path, string tag = "Untagged", bool ui = false) where T : Poolable
+    {
+        var go = Make(path.Substring(path.LastIndexOf('/') + 1), ui: ui);
+        go.tag = tag;
+        go.Add<T>();
+        Engine.RegisterPrefab("Prefabs/" + path, go);
+        return go;
+    }
+
+    public static void Register()
+    {
+        foreach (var type in new[] { typeof(DumbEnemy), typeof(DownEnemy), typeof(ChargeEnemy), typeof(SleepEnemy), typeof(TeethEnemy) })
+        {
+            var go = Make(type.Name, ui: false);
+            go.tag = Tag.Enemy;
+            go.layer = Layer.Enemy;
+            go.Add<SphereCollider>("radius", 0.4f);
+            go.Add<Rigidbody>("isKinematic", true);
+            var enemy = (Enemy)go.AddComponent(type);
+            enemy.Set("speed", 3.5f);
+            if (enemy is SleepEnemy) enemy.Set("asleepObject", Make("Asleep", go.transform, false));
+            Engine.RegisterPrefab("Prefabs/Enemies/" + type.Name, go);
+        }
+        var idle = ScriptableObject.CreateInstance<RandomAnimationBehaviour>().Set("randomNumberParameter", "Idle", "randomChoices", 3);
+        foreach (var car in cars)
+        {
+            var rig = Prefab<Poolable>("Rigs/" + car);
+            Animator(rig, false, ("CharacterSwap", 1f, new StateMachineBehaviour[] { idle }), ("CharacterUnlock", 1f, null),
+                ("CharacterLevelUp", 1f, null), ("Wake", 0.75f, null));
+        }
+        foreach (BoostType boost in System.Enum.GetValues(typeof(BoostType)))
+            if (boost != BoostType.BigCoins) Prefab<Poolable>("PowerPellets/" + boost, Tag.PowerPellet);
+        foreach (var mask in masks)
+        {
+            Prefab<Poolable>("Cells/" + mask + "/Grass");
+            Prefab<Poolable>("Cells/" + mask + "/Pavement");
+        }
+        foreach (var cell in new[] { "Props/Tree", "Props/Bench", "Cells/TunnelLeft", "Cells/TunnelRight", "Cells/Side", "Cells/Start" })
+            Prefab<Poolable>(cell);
+        foreach (var pickup in new[] { Tag.Pellet, Tag.Coin, Tag.BigCoin, Tag.BigPellet })
+            Prefab<Poolable>("Pickups/" + pickup, pickup);
+        Prefab<Poolable>("UI/Coin", ui: true);
+        Prefab<Poolable>("UI/CoinPurple", ui: true);
+    }
+}

@@ -11,7 +11,7 @@ static partial class Scenes
 {
     static GameObject MainCamera()
     {
-        var cam = Make("Main Camera", null, false);
+        var cam = Make("Main Camera", ui: false);
         cam.tag = "MainCamera";
         cam.Add<Camera>();
         return cam;

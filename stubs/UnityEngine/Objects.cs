@@ -50,7 +50,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.SceneObjects(false).SelectMany(g => typeof(GameObject) == typeof(T) ? new Object[] { g } : g.components.ToArray())
+            Engine.SceneObjects(false).SelectMany(g => typeof(GameObject) == typeof(T) ? new Object[] { g } : (IEnumerable<Object>)g.AllComponents())
                 .OfType<T>().Where(o => !(o is Behaviour b) || b.enabled).ToArray();
     }
 
