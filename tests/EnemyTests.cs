@@ -2,7 +2,7 @@
 // the player's car parked and one enemy set going from a cell.
 //   z=7  #.....###._______.###.....#
 //   z=6  #.###.#######P#######.###.#      P: the player's car at (13, 6)
-//   z=5  #.....#.............#.....#
+//   z=5  #.....#.............#.....#      a wall at (6, 5)
 //   z=4  #.###.#.###########.#.###.#
 //   z=3  #*.......................*#      (7, 3): a junction, left, up and right
 //   z=2  #.#####.#####.#####.#####.#
@@ -77,8 +77,8 @@ public class EnemyTests : Play
     [Fact]
     public void ChargeEnemyWaitsUntilItSeesThePlayerDownAClearRoad()
     {
-        var blind = Spawn(EnemyType.ChargeEnemy, P(13, 3), Point.zero, P(19, 1));
-        Assert.Equal(new[] { P(13, 3) }, Path(blind, 1));
+        var blind = Spawn(EnemyType.ChargeEnemy, P(3, 5), Point.zero, P(9, 5));
+        Assert.Equal(new[] { P(3, 5) }, Path(blind, 1));
         var seeing = Spawn(EnemyType.ChargeEnemy, P(13, 1), Point.zero, P(19, 1));
         Assert.Equal(new[] { P(13, 1), P(14, 1), P(15, 1) }, Path(seeing, 0.6f));
     }

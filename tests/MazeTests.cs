@@ -64,10 +64,14 @@ public class MazeTests : Play
                 foreach (var next in new[] { Cell(x + 1, z), Cell(x, z + 1) })
                     if (!Cell(x, z).isRoad && !next.isRoad) Assert.Equal(Cell(x, z).group, next.group);
 
-        // A wall with road above only is an edge; one between roads above and below a channel
-        // (turned 0 or 180 degrees, both match); each in its group's variant.
+        // Each wall takes its group's variant of its pattern. A wall with road on one side only
+        // is an edge, turned clockwise from road above.
         Assert.Same(Cells("Edge/Grass"), Prefab(Cell(5, 0)));
         Assert.Equal(0, Cell(5, 0).roadRotation);
+        Assert.Same(Cells("Edge/Grass"), Prefab(Cell(0, 5)));
+        Assert.Equal(90, Cell(0, 5).roadRotation);
+        Assert.Equal(270, Cell(26, 5).roadRotation);
+        // One between roads above and below is a channel (turned 0 or 180 degrees, both match).
         Assert.Same(Cells("Channel/Pavement"), Prefab(Cell(3, 2)));
         Assert.Contains(Cell(3, 2).roadRotation, new[] { 0f, 180f });
         // A road whose diagonal road is flanked by exactly one road is invalid; a plain corner is not.
