@@ -113,8 +113,9 @@ public class Host
 
     public void Quit() => Application.Quit();
 
+    /// <summary>The texts shown under the object; a hidden button shows nothing.</summary>
     public static IEnumerable<string> Texts(GameObject go) =>
-        go.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)
+        go.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => !(t.GetComponentInParent<BetterButton>()?.Hidden ?? false)).Select(t => t.text)
             .Concat(go.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text))
             .Where(t => !string.IsNullOrEmpty(t));
 

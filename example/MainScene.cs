@@ -164,7 +164,7 @@ static partial class Scenes
         var okay = Button("Okay", message.transform, message.OkayButtonPressed, "");
         var cancel = Button("Cancel", message.transform, message.CancelButtonPressed, "");
         message.Set("messageText", Text("Text", message.transform), "okayButton", okay.gameObject, "cancelButton", cancel.gameObject,
-            "okayButtonText", okay.GetComponentInChildren<TextMeshProUGUI>(), "cancelButtonText", cancel.GetComponentInChildren<TextMeshProUGUI>(),
+            "okayButtonText", okay.GetComponentInChildren<TextMeshProUGUI>(true), "cancelButtonText", cancel.GetComponentInChildren<TextMeshProUGUI>(true),
             "loadingSpinner", Text("Spinner", message.transform, "...").gameObject);
 
         var settings = Panel<SettingsPanel>("Settings", t, global::Panel.PanelShowType.Modal);
