@@ -30,6 +30,9 @@ public class Host
 
     public void Frame() => Engine.Frame(FrameTime);
 
+    /// <summary>True while the UI blocker takes every tap.</summary>
+    public static bool Blocked => Scenes.Blocker != null && Scenes.Blocker.activeInHierarchy;
+
     public void Wait(float seconds)
     {
         for (int i = Mathf.RoundToInt(seconds / FrameTime); i > 0 && !Engine.QuitRequested; i--) Frame();
@@ -49,7 +52,7 @@ public class Host
     {
         var go = Find(path);
         if (go == null) return "no such object: " + path;
-        if (Scenes.Blocker != null && Scenes.Blocker.activeInHierarchy) return "blocked";
+        if (Blocked) return "blocked";
         var e = new PointerEventData(null) { position = go.transform.position };
         ExecuteEvents.ExecuteHierarchy(go, e, ExecuteEvents.pointerDownHandler);
         Frame();
@@ -123,7 +126,7 @@ public class Host
     public string Show()
     {
         var sb = new StringBuilder();
-        sb.AppendLine("scene " + Engine.SceneName + (Scenes.Blocker != null && Scenes.Blocker.activeInHierarchy ? " (blocked)" : ""));
+        sb.AppendLine("scene " + Engine.SceneName + (Blocked ? " (blocked)" : ""));
         // The panels, or on the splash screen the canvas' children.
         var canvas = UnityEngine.Object.FindObjectOfType<Canvas>();
         foreach (Transform child in canvas.transform)

@@ -16,6 +16,7 @@ public abstract class Play : IDisposable
     protected Play()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+        Engine.Reset();
         Console.SetError(TextWriter.Null);
         UnityEngine.Random.InitState(7);
         // A new device: nothing scheduled, English.
