@@ -11,15 +11,12 @@ public class TransitionPanel : Singleton<TransitionPanel> {
 	Animator animator;
 	Action onDoorsClosed;
 
-	public bool IsTransitioning { get; private set; }
-
 	protected override void Initialize() {
 		animator = GetComponent<Animator>();
 	}
 
 	public void Show(Action callback) {
 		onDoorsClosed += callback;
-		IsTransitioning = true;
 		if (animator != null) {
 			animator.SetTrigger("Show");
 		} else {
@@ -37,6 +34,5 @@ public class TransitionPanel : Singleton<TransitionPanel> {
 	}
 
 	public void TransitionCompleteInAnim() {
-		IsTransitioning = false;
 	}
 }
