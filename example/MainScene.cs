@@ -181,6 +181,11 @@ static partial class Scenes
         var language = Make("Language", settings.transform);
         language.Add<Dropdown>();
         language.Add<I2.Loc.SetLanguageDropdown>();
+        foreach (var name in new[] { "English", "Spanish" })
+        {
+            var button = Button(name, settings.transform, null, name);
+            button.OnClickHandler.AddListener(button.gameObject.Add<I2.Loc.SetLanguage>("_Language", name).ApplyLanguage);
+        }
         Button("Restore", settings.transform, settings.RestorePurchasesPressed, term: "SettingsPanel/RestorePurchases");
         Button("Close", settings.transform, settings.Close, "X");
 

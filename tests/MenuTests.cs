@@ -55,12 +55,10 @@ public class MenuTests : Play
         Tap("Canvas/MainMenu/Right");
         Assert.DoesNotContain("ScrollWheel", Screen);
 
-        var dropdown = Host.Find("Canvas/Settings/Language")?.GetComponent<UnityEngine.UI.Dropdown>();
         Tap("Canvas/MainMenu/Settings");
-        dropdown = Host.Find("Canvas/Settings/Language").GetComponent<UnityEngine.UI.Dropdown>();
-        dropdown.value = dropdown.options.FindIndex(o => o.text == "Spanish");
-        host.Wait(0.5f);
+        Tap("Canvas/Settings/Spanish");
         Assert.Contains("[Settings] Ajustes", Screen);
+        Assert.Contains("| Ajustes |", Screen.Split('\n').First(l => l.StartsWith("[MainMenu]")));
         Tap("Canvas/Settings/Music");
         Tap("Canvas/Settings/Sound");
         Tap("Canvas/Settings/Notifications");
