@@ -164,7 +164,7 @@ static partial class Scenes
         var okay = Button("Okay", message.transform, message.OkayButtonPressed, "");
         var cancel = Button("Cancel", message.transform, message.CancelButtonPressed, "");
         message.Set("messageText", Text("Text", message.transform), "okayButton", okay.gameObject, "cancelButton", cancel.gameObject,
-            "okayButtonText", okay.GetComponentInChildren<TextMeshProUGUI>(), "cancelButtonText", cancel.GetComponentInChildren<TextMeshProUGUI>(),
+            "okayButtonText", okay.GetComponentInChildren<TextMeshProUGUI>(true), "cancelButtonText", cancel.GetComponentInChildren<TextMeshProUGUI>(true),
             "loadingSpinner", Text("Spinner", message.transform, "...").gameObject);
 
         var settings = Panel<SettingsPanel>("Settings", t, global::Panel.PanelShowType.Modal);
@@ -181,6 +181,11 @@ static partial class Scenes
         var language = Make("Language", settings.transform);
         language.Add<Dropdown>();
         language.Add<I2.Loc.SetLanguageDropdown>();
+        foreach (var name in new[] { "English", "Spanish" })
+        {
+            var button = Button(name, settings.transform, null, name);
+            button.OnClickHandler.AddListener(button.gameObject.Add<I2.Loc.SetLanguage>("_Language", name).ApplyLanguage);
+        }
         Button("Restore", settings.transform, settings.RestorePurchasesPressed, term: "SettingsPanel/RestorePurchases");
         Button("Close", settings.transform, settings.Close, "X");
 

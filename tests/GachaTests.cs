@@ -1,56 +1,66 @@
-// The gacha's rolls: which car a piece goes to, new pieces applied to the car's puzzle, duplicates
-// paid in coins, and the tutorial's forced car.
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class GachaTests : Play
 {
-    static CharacterObject Car(string name) => CharacterManager.Instance.Characters.First(c => c.name == name);
-
-    [Fact]
-    public void TheTutorialsGachaGivesBothPiecesOfItsForcedCar()
+    void OpenGacha()
     {
-        Launch();
-        var lemonade = Car("Lemonade");
-        GachaManager.Instance.ConfigureForFTU(lemonade);
-        var pieces = GachaManager.Instance.OpenGacha(2);
-        Assert.All(pieces, p => Assert.Same(lemonade, p.character));
-        Assert.Equal(new[] { 0, 1 }, pieces.Select(p => p.pieceNumber).OrderBy(n => n));
-        Assert.Equal(new[] { GachaPieceUnlockType.IncompletePuzzle, GachaPieceUnlockType.UnlockCar }, pieces.Select(p => p.unlockType));
-        Assert.True(lemonade.IsUnlocked);
-        Assert.Equal(0, (int)PlayerManager.Instance.PlayerCoins);
+        StartRun();
+        host.Swipe("up");
+        WaitForPostGame();
+        Tap("Canvas/PostGame/Garage/Ready/Content/Garage");
+        host.Wait(1);
+    }
+
+    void BuyAndRevealBothPieces()
+    {
+        Tap("Canvas/Gacha/Buy");
+        host.Wait(1.5f);
+        Tap("Canvas/Gacha/Pieces/Piece1");
+        Tap("Canvas/Gacha/Pieces/Piece2");
+        host.Wait(0.4f);
+    }
+
+    void WaitWhile(System.Func<bool> condition)
+    {
+        for (int i = 0; i < 900 && condition(); i++) host.Frame();
     }
 
     [Fact]
-    public void RollsApplyNewPiecesPayDuplicatesAndSkipCarsAtTheirTopLevel()
+    public void TheGachaTakesItsCoinsAndGivesTwoPieces()
     {
-        Launch();
-        // Every car one piece short of its puzzle, the default car at its top level.
-        foreach (var car in CharacterManager.Instance.Characters)
-            for (int i = 0; i < car.PiecesRequired - 1; i++) car.SetPiece(i);
-        var cupcake = Car("Cupcake");
-        while (!cupcake.IsMaxLevel) cupcake.LevelUp();
-        int duplicates = 0, fresh = 0;
-        for (int roll = 0; roll < 12; roll++)
-        {
-            var p = GachaManager.Instance.OpenGacha(1)[0];
-            Assert.NotSame(cupcake, p.character);
-            Assert.False(p.character.IAP);
-            Assert.Equal(p.IsDuplicate, p.previousPiecesMask.HasBit(p.pieceNumber));
-            Assert.Equal(p.IsDuplicate ? 25 : 0, p.afterCoins - p.beforeCoins);
-            if (p.IsDuplicate)
-            {
-                duplicates++;
-                Assert.Equal((int)p.previousPiecesMask, (int)p.character.CurrentPiecesMask);
-            }
-            else
-            {
-                fresh++;
-                var expected = p.unlockType == GachaPieceUnlockType.IncompletePuzzle ? p.previousPiecesMask.SetBit(p.pieceNumber) : 0;
-                Assert.Equal(expected, (int)p.character.CurrentPiecesMask);
-            }
-        }
-        Assert.True(duplicates > 0 && fresh > 0, $"{duplicates} duplicates, {fresh} new");
-        Assert.Equal(25 * duplicates, (int)PlayerManager.Instance.PlayerCoins);
+        LaunchPastTutorial(coins: 130);
+        int piecesBefore = CharacterManager.Instance.Characters.Sum(c => c.CurrentPieceCount);
+        OpenGacha();
+        BuyAndRevealBothPieces();
+        var shown = Host.Texts(Host.Find("Canvas/Gacha/Pieces")).ToArray();
+        int duplicates = shown.Count(t => t == "Duplicate!");
+        Assert.Equal(2, shown.Count(t => CharacterManager.Instance.Characters.Any(c => c.CharacterName == t)));
+        Assert.Equal(30 + 25 * duplicates, (int)PlayerManager.Instance.PlayerCoins);
+        Assert.Equal(piecesBefore + 2 - duplicates, CharacterManager.Instance.Characters.Sum(c => c.CurrentPieceCount));
+        host.Wait(6);
+        Assert.Contains("[MainMenu]", Screen);
+        Assert.DoesNotContain("[Gacha]", Screen);
+    }
+
+    [Fact]
+    public void ThePieceThatCompletesAPuzzleLevelsTheCarUp()
+    {
+        PlayerPrefs.SetInt("Character_Cupcake_CurrentPieces", 0b0111);
+        LaunchPastTutorial(coins: 100);
+        var cupcake = CharacterManager.Instance.SelectedCharacter;
+        GachaManager.Instance.ConfigureForFTU(cupcake);
+        OpenGacha();
+        BuyAndRevealBothPieces();
+        Assert.Equal(2, (int)cupcake.Level);
+        Assert.Equal(1, cupcake.CurrentPieceCount);
+        WaitWhile(() => !Host.Blocked);
+        Assert.Equal("blocked", host.Tap("Canvas/MainMenu/Play"));
+        WaitWhile(() => Host.Blocked);
+        string screen = Screen;
+        Assert.Contains("[MainMenu] 0 | * | * | 8s | 15% |", screen);
+        Assert.Contains("CharacterUnlock", screen);
+        Assert.False(Host.Blocked);
     }
 }

@@ -12,7 +12,6 @@ public class PrefsTests : Play
     [Fact]
     public void PrefsSaveAtOnceFollowTheirKeyAndComeBackAfterARestart()
     {
-        Engine.Reset();
         var date = new DateTime(2024, 2, 29, 13, 45, 7, DateTimeKind.Utc);
         var number = new ObservablePrefInt("Test_Int", 3);
         var same = new ObservablePrefInt("Test_Int");
@@ -56,7 +55,6 @@ public class PrefsTests : Play
     {
         Directory.CreateDirectory(dataPath);
         File.WriteAllText(SaveFile, save);
-        Engine.Reset();
         if (lastVersion != null) PlayerPrefs.SetString("MKPlayerPrefs/codeVersion", lastVersion);
         PlayerPrefs.Save();
         var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))

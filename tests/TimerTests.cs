@@ -8,7 +8,6 @@ public class TimerTests : Play
     [Fact]
     public void TimerCountsDownCapsAddedTimeAndFlashesInItsLastSeconds()
     {
-        Engine.Reset();
         var timer = new Timer();
         int countingChanges = 0, flashingChanges = 0;
         timer.AddCountingListener(() => countingChanges++);

@@ -13,8 +13,6 @@ using Xunit;
 
 public class UtilityTests : Play
 {
-    public UtilityTests() => Engine.Reset();
-
     [Fact]
     public void TimeFormatterShowsTheLargestUnitsFirst()
     {
@@ -92,7 +90,6 @@ public class UtilityTests : Play
     [Fact]
     public void LocalizationFillsParametersAndFollowsTheLanguage()
     {
-        LocalizationManager.CurrentLanguage = "English";
         var go = new GameObject("Reward", typeof(RectTransform));
         go.SetActive(false);
         var text = go.AddComponent<TextMeshProUGUI>();
@@ -180,8 +177,8 @@ public class UtilityTests : Play
             // Turned upright, the crazy group swaps its width and height settings and its fitter's.
             Assert.True(swapping.childControlWidth && !swapping.childControlHeight);
             Assert.Equal(ContentSizeFitter.FitMode.PreferredSize, swapping.GetComponent<ContentSizeFitter>().verticalFit);
-            Screen.width = 1920;
-            Screen.height = 1080;
+            UnityEngine.Screen.width = 1920;
+            UnityEngine.Screen.height = 1080;
             Engine.Frame(0.02f);
             Assert.False(Vertical(plain) || Vertical(crazy));
             Assert.True(!swapping.childControlWidth && swapping.childControlHeight);
@@ -189,8 +186,8 @@ public class UtilityTests : Play
         }
         finally
         {
-            Screen.width = 1080;
-            Screen.height = 1920;
+            UnityEngine.Screen.width = 1080;
+            UnityEngine.Screen.height = 1920;
         }
     }
 }
