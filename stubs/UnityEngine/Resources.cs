@@ -116,7 +116,6 @@ namespace UnityEngine
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
         public static Object[] LoadAll(string path, Type type) =>
             Under(path).Select(k => Load(k, type)).Where(o => o != null).ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 
         /// <summary>Every loaded asset, registered prefab and scene object of the type, inactive ones too.</summary>
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
@@ -126,15 +125,12 @@ namespace UnityEngine
             IEnumerable<Object> all = loaded.Values.Concat(gos).Concat(gos.SelectMany(g => g.AllComponents()));
             return all.OfType<T>().Distinct().ToArray();
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 
     public class TextAsset : Object
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -156,7 +152,6 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
         public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
-        public Color GetPixel(int x, int y) => pixels[y * width + x];
         public void Apply() { }
     }
 
@@ -166,7 +161,6 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
-        public Vector4 border => Vector4.zero;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100, string name = null) =>
             new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = name ?? texture.name };
     }

@@ -46,14 +46,11 @@ namespace UnityEngine
         public static bool isDebugBuild { get; set; }
         public static void Log(object message) => Console.Error.WriteLine(message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => Console.Error.WriteLine("Exception: " + e);
-        public static void Assert(bool condition, string message = null) { if (!condition) LogError("Assertion failed " + message); }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
@@ -66,7 +63,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
         public static string persistentDataPath
         {
             get
@@ -164,20 +160,14 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float aspect => (float)Screen.width / Screen.height;
-        public float orthographicSize { get; set; } = 5;
         public static Camera main =>
             Engine.SceneObjects(false).Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
         public Vector3 WorldToScreenPoint(Vector3 p) => new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, p.z);
-        public Vector3 ScreenToWorldPoint(Vector3 p) => new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z);
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
         public Camera worldCamera { get; set; }
-        public RenderMode renderMode { get; set; }
-        public int sortingOrder { get; set; }
     }
 
     public class Shader : Object
@@ -236,10 +226,7 @@ namespace UnityEngine
         float startedAt = -1;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; }
         public float time => startedAt < 0 ? 0 : Time.realtimeSinceStartup - startedAt;
         public bool isPlaying => startedAt >= 0 && clip != null && (loop || time < clip.length);
         public void Play()
@@ -248,21 +235,17 @@ namespace UnityEngine
             startedAt = Time.realtimeSinceStartup;
             Engine.PlayedSounds.Add(clip.name);
         }
-        public void PlayOneShot(AudioClip c, float volumeScale = 1) { if (c != null) Engine.PlayedSounds.Add(c.name); }
         public void Stop() => startedAt = -1;
-        public void Pause() => startedAt = -1;
     }
 
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; }
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; } = true;
         // A sphere has a radius; a box has half extents (axis-aligned, rotation ignored).
         internal virtual float Radius => 0;
         internal virtual Vector3 Extents => Vector3.zero;
@@ -327,8 +310,6 @@ namespace UnityEngine
     {
         public float normalizedTime;
         public float length;
-        public int shortNameHash;
-        public bool IsName(string name) => shortNameHash == name.GetHashCode();
     }
 
     public class StateMachineBehaviour : ScriptableObject
@@ -373,21 +354,19 @@ namespace UnityEngine
             if (states.TryGetValue(name, out var s) && isActiveAndEnabled) Enter(s);
             else parameters[name] = true;
         }
-        public void ResetTrigger(string name) => parameters.Remove(name);
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-        public void Rebind() => ResetState();
         public void Play(string stateName) { if (states.TryGetValue(stateName, out var s)) Enter(s); }
 
         AnimatorStateInfo Info => new AnimatorStateInfo
         {
             normalizedTime = current.length > 0 ? elapsed / current.length : 1,
-            length = current.length,
-            shortNameHash = current.name.GetHashCode()
+            length = current.length
+
         };
 
         void Enter(State s)
@@ -478,19 +457,13 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public class PropertyAttribute : Attribute { }
     public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-    public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-    public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float height = 8) { } }
-    public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
     public sealed class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } public int order { get; set; } }
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName, int order = 0) { } }
     public sealed class ExecuteInEditMode : Attribute { }
     public sealed class DisallowMultipleComponent : Attribute { }
     public sealed class SelectionBaseAttribute : Attribute { }
-    public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -519,8 +492,6 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene { name = Engine.SceneName };
-        public static void LoadScene(string sceneName) => Engine.LoadSceneLater(sceneName);
         /// <summary>Loads the scene at the start of the next frame, as the engine's async load would.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
