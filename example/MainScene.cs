@@ -179,7 +179,7 @@ static partial class Scenes
             off.transform.SetParent(toggle.transform, false);
         }
         var language = Make("Language", settings.transform);
-        language.Add<Dropdown>();
+        language.Add<Dropdown>("captionText", Make("Caption", language.transform).Add<Text>());
         language.Add<I2.Loc.SetLanguageDropdown>();
         foreach (var name in new[] { "English", "Spanish" })
         {

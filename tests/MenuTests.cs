@@ -45,6 +45,7 @@ public class MenuTests : Play
         Tap("Canvas/MainMenu/Settings");
         host.Wait(0.5f);
         Assert.Contains("[Settings] Settings | Music: on | Sound: on | Notifications: on", Screen);
+        Assert.Contains("| Restore Purchases | X | English", Screen);
         Tap("Canvas/Settings/Music");
         Tap("Canvas/Settings/Sound");
         Tap("Canvas/Settings/Notifications");
