@@ -28,15 +28,17 @@ static partial class Scenes
         return go.Add<T>("panelShowType", showType, "PauseTime", pauseTime);
     }
 
-    /// <summary>A group of a post-game cell, shown and hidden by its animator's triggers.</summary>
+    /// <summary>A group of a post-game cell, shown and hidden by its animator's triggers; hidden in its default state.</summary>
     static Animator ContentGroup(string name, Transform parent, out Transform content)
     {
         var go = Make(name, parent);
         var c = Make("Content", go.transform, false);
         content = c.transform;
         Action show = () => c.SetActive(true), hide = () => c.SetActive(false);
-        return Animator(go, true, State("Show", 0.25f, Events((0, show))), State("ShowInstant", 0, Events((0, show))),
-            State("Hide", 0.25f, Events((1, hide))), State("HideInstant", 0, Events((0, hide))));
+        var animator = Animator(go, true, State("Hidden", 0, Events((0, hide))), State("Show", 0.25f, Events((0, show))),
+            State("ShowInstant", 0, Events((0, show))), State("Hide", 0.25f, Events((1, hide))), State("HideInstant", 0, Events((0, hide))));
+        animator.DefaultState = "Hidden";
+        return animator;
     }
 
     static GameObject Rect(string name, Transform parent, float width, float height)

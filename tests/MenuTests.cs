@@ -96,6 +96,32 @@ public class MenuTests : Play
     }
 
     [Fact]
+    public void AStoreCarLostWithTheSavedProgressComesBackThroughRestore()
+    {
+        UnityEngine.Purchasing.Store.paid = true;
+        try
+        {
+            LaunchPastTutorial(development: true);
+            Tap("Canvas/MainMenu/Left");
+            host.Wait(1);
+            Tap("Canvas/MainMenu/Play");
+            Assert.True(PlayerManager.Instance.HasDoubler);
+            host.Wait(8);
+            Assert.Null(host.Gui("Reset Progress"));
+            LaunchPastTutorial();
+            Assert.False(PlayerManager.Instance.HasDoubler);
+            Tap("Canvas/MainMenu/Settings");
+            Tap("Canvas/Settings/Restore");
+            Assert.Contains("[Message] OK | Your purchases have been restored.", Screen);
+            Assert.True(PlayerManager.Instance.HasDoubler);
+        }
+        finally
+        {
+            UnityEngine.Purchasing.Store.paid = false;
+        }
+    }
+
+    [Fact]
     public void ThePauseButtonTheBackKeyAndLeavingTheAppPauseTheRun()
     {
         LaunchPastTutorial();

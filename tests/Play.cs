@@ -1,7 +1,10 @@
 // Drives the host as a player would, one fresh world and saved-data folder a test.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,10 +27,18 @@ public abstract class Play : IDisposable
         I2.Loc.LocalizationManager.CurrentLanguage = "English";
     }
 
+    /// <summary>Starts a host as a new process would: no store listeners are left from an earlier one.</summary>
+    Host NewHost(bool development)
+    {
+        foreach (var list in new[] { "eventsListeners", "listeners" })
+            ((IList)typeof(TorvaRa.MKIAPManager).GetField(list, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        return host = new Host(development);
+    }
+
     /// <summary>Starts the host and goes through the terms and the notification prompt to the game.</summary>
     protected Host Launch(bool development = false, bool acceptNotifications = true)
     {
-        host = new Host(development);
+        NewHost(development);
         if (Host.Find("Canvas/TOS") != null) Tap("Canvas/TOS/Accept");
         host.Wait(1.5f);
         if (Host.Find("Canvas/NotificationsPrompt") != null) Tap("Canvas/NotificationsPrompt/" + (acceptNotifications ? "Yes" : "No"));
@@ -35,17 +46,46 @@ public abstract class Play : IDisposable
         return host;
     }
 
-    /// <summary>Launches a player who has finished the tutorial before, with these saved coins.</summary>
-    protected Host LaunchPastTutorial(int coins = 0, bool development = false)
+    /// <summary>Saves the progress of a player who has finished the tutorial before, with these coins.</summary>
+    protected static void SavePastTutorial(int coins = 0)
     {
         foreach (var step in tutorialSteps) PlayerPrefs.SetInt("FTU_CompletedStep_" + step, 1);
         PlayerPrefs.SetInt("TOS", 1);
         PlayerPrefs.SetInt("Notifications_PromptDisplayed", 1);
         PlayerPrefs.SetInt("Player_Coins", coins);
         PlayerPrefs.Save();
-        host = new Host(development);
+    }
+
+    /// <summary>Launches a player who has finished the tutorial before, with these saved coins.</summary>
+    protected Host LaunchPastTutorial(int coins = 0, bool development = false)
+    {
+        SavePastTutorial(coins);
+        NewHost(development);
         host.Wait(1);
         return host;
+    }
+
+    /// <summary>
+    /// Runs the built host in a process of its own on this test's saved-data folder, fed these
+    /// commands, and returns what it printed. Culture-invariant, so "0.5" reads as a number on any
+    /// machine.
+    /// </summary>
+    protected string RunHostProcess(params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+        };
+        start.Environment["GAME_DATA_PATH"] = dataPath;
+        start.Environment["DOTNET_SYSTEM_GLOBALIZATION_INVARIANT"] = "1";
+        using (var game = Process.Start(start))
+        {
+            foreach (var command in commands) game.StandardInput.WriteLine(command);
+            game.StandardInput.Close();
+            string output = game.StandardOutput.ReadToEnd();
+            game.WaitForExit();
+            return output;
+        }
     }
 
     protected void Tap(string path) => Assert.Null(host.Tap(path));

@@ -30,7 +30,17 @@ public class PostGameTests : Play
         host.Swipe("up");
         WaitForPostGame();
         Assert.Contains("Next gift in 1", Screen);
+        Assert.DoesNotContain("You got", Screen);
         Assert.Null(Host.Find("Canvas/PostGame/Gift/Available/Content/Claim"));
+    }
+
+    [Fact]
+    public void TheFirstPostGameOfAReleaseSessionOffersTheAd()
+    {
+        SavePastTutorial();
+        string screen = RunHostProcess("wait 1", "tap Canvas/MainMenu/Play", "wait 1.5", "swipe up", "wait 40", "show", "quit");
+        Assert.Contains("[PostGame]", screen);
+        Assert.Contains("| Watch Ad |", screen);
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 // Saved settings: the Observable prefs over MKPlayerPrefs, and MKAndroidPrefs' migration of a
 // legacy save file, which runs once a process and so is tried in the built host's own process.
 using System;
-using System.Diagnostics;
 using System.IO;
 using TorvaRa;
 using UnityEngine;
@@ -49,7 +48,7 @@ public class PrefsTests : Play
     /// <summary>
     /// Starts and quits the built host in a process of its own on this test's saved-data folder,
     /// holding a legacy save file and, unless null, the code version of the last launch; then
-    /// reads back what it saved. Culture-invariant, so "0.5" reads as a number on any machine.
+    /// reads back what it saved.
     /// </summary>
     void StartWithLegacySave(string lastVersion, string save)
     {
@@ -57,18 +56,7 @@ public class PrefsTests : Play
         File.WriteAllText(SaveFile, save);
         if (lastVersion != null) PlayerPrefs.SetString("MKPlayerPrefs/codeVersion", lastVersion);
         PlayerPrefs.Save();
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
-        {
-            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
-        };
-        start.Environment["GAME_DATA_PATH"] = dataPath;
-        start.Environment["DOTNET_SYSTEM_GLOBALIZATION_INVARIANT"] = "1";
-        using (var game = Process.Start(start))
-        {
-            game.StandardInput.WriteLine("quit");
-            game.StandardOutput.ReadToEnd();
-            game.WaitForExit();
-        }
+        RunHostProcess("quit");
         Engine.Reset();
         Assert.Equal("1.0", PlayerPrefs.GetString("MKPlayerPrefs/codeVersion"));
     }

@@ -1,6 +1,6 @@
 /*
- * Rewarded ads for the game: the ad module is made and configured on first use, and asked for an
- * ad whenever none is ready (on the first question, after each ad, and when one was wanted).
+ * Rewarded ads for the game: the ad module is made and configured when the game starts, and asked
+ * for an ad then and whenever none is ready (after each ad, and when one was wanted).
  */
 using System;
 using UnityEngine;
@@ -22,6 +22,13 @@ namespace TorvaRa
                 }
                 return module;
             }
+        }
+
+        // Started with the game, so that an ad can be ready by the first post-game.
+        [RuntimeInitializeOnLoadMethod]
+        private static void StartModule()
+        {
+            Module.Fetch();
         }
 
         public static bool AdAvailable()

@@ -1,6 +1,7 @@
 /*
  * Store purchases for the game, over UnityEngine.Purchasing's Store. Full listeners hear every
  * step (setup, each purchase's start and end, restores); small ones only successful purchases.
+ * A restore hands each restored item to both through the purchase's success path.
  */
 using System;
 using System.Collections.Generic;
@@ -65,21 +66,27 @@ namespace TorvaRa
             Tell(l => l.OnPurchaseStart(item));
             Store.Purchase(item, product =>
             {
-                Tell(l => l.OnPurchaseSuccess(item));
-                foreach (var listener in listeners.ToArray()) listener.OnPurchaseSuccess(item);
+                Deliver(item);
                 if (onSuccess != null) onSuccess(item);
             },
             (product, reason) => Tell(l => l.OnPurchaseFailure(item, reason)));
+        }
+
+        private static void Deliver(string item)
+        {
+            Tell(l => l.OnPurchaseSuccess(item));
+            foreach (var listener in listeners.ToArray()) listener.OnPurchaseSuccess(item);
         }
 
         public static void RestorePurchases()
         {
             RestoringPurchases = true;
             Tell(l => l.OnRestoreStart());
-            Store.RestoreTransactions((success, count) =>
+            Store.RestoreTransactions((success, items) =>
             {
+                foreach (var item in items) Deliver(item);
                 RestoringPurchases = false;
-                Tell(l => l.OnPurchasesRestored(success, count));
+                Tell(l => l.OnPurchasesRestored(success, items.Count));
             });
         }
     }

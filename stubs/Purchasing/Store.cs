@@ -1,6 +1,7 @@
 // Stands in for the app store behind Unity IAP (UnityEngine.Purchasing): products and prices from
 // the catalogue Resources/IAPProductCatalog.json; it answers unpaid (a purchase fails with
-// PaymentDeclined, a restore finds nothing). Only the tests may switch it to paid.
+// PaymentDeclined, a restore finds nothing). Only the tests may switch it to paid; then a restore
+// hands back the products it has sold.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -77,9 +78,9 @@ namespace UnityEngine.Purchasing
             }
         }
 
-        public static void RestoreTransactions(Action<bool, int> onRestored)
+        public static void RestoreTransactions(Action<bool, List<string>> onRestored)
         {
-            onRestored(IsInitialized, IsInitialized ? purchased.Distinct().Count() : 0);
+            onRestored(IsInitialized, IsInitialized && paid ? purchased.Distinct().ToList() : new List<string>());
         }
     }
 }

@@ -273,6 +273,8 @@ namespace UnityEngine
 
         internal static void ActivationChanged(GameObject go, bool nowActive)
         {
+            if (nowActive)
+                foreach (var an in go.GetComponentsInChildren<Animator>()) if (an.enabled) an.Restart();
             foreach (var g in go.transform.Hierarchy().ToArray())
             {
                 if (g != go && !g.active) continue;

@@ -321,7 +321,8 @@ namespace UnityEngine
 
     /// <summary>
     /// The plain animator: parameters, and states that the host registers under the trigger that
-    /// enters them, each with a length and StateMachineBehaviours.
+    /// enters them, each with a length and StateMachineBehaviours. Each time it becomes active it
+    /// starts over from its default state, if it has one.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -348,6 +349,7 @@ namespace UnityEngine
             states[trigger] = new State { name = trigger, length = length, exitAtEnd = exitAtEnd, behaviours = behaviours };
 
         public string CurrentState => current?.name;
+        public string DefaultState { get; set; }
 
         public void SetTrigger(string name)
         {
@@ -387,6 +389,12 @@ namespace UnityEngine
         }
 
         internal void ResetState() => current = null;
+
+        internal void Restart()
+        {
+            current = null;
+            if (DefaultState != null && states.TryGetValue(DefaultState, out var s)) Enter(s);
+        }
 
         internal static void StepAll()
         {
