@@ -1,7 +1,7 @@
 // The host: does the engine's part for the game's scripts. It sets the build settings, registers
 // the layers, prefabs and the two scenes, runs the start-up methods, loads the splash scene and
-// runs frames at 60 a second. The player's commands (taps, swipes, the back key, waits, IMGUI
-// buttons, pausing) are its public methods, and Show prints the screen as text.
+// runs frames at 60 a second. The player's commands (taps, swipes, dropdown picks, the back key,
+// waits, IMGUI buttons, pausing) are its public methods, and Show prints the screen as text.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,6 +84,19 @@ public class Host
         return null;
     }
 
+    /// <summary>Opens the dropdown at the path and taps the option with this text.</summary>
+    public string Pick(string path, string option)
+    {
+        var dropdown = Find(path)?.GetComponent<UnityEngine.UI.Dropdown>();
+        if (dropdown == null) return "no dropdown at: " + path;
+        if (Blocked) return "blocked";
+        int index = dropdown.options.FindIndex(o => o.text == option);
+        if (index < 0) return "no such option: " + option;
+        dropdown.value = index;
+        Frame();
+        return null;
+    }
+
     public void Back()
     {
         Engine.PressKey(KeyCode.Escape);
@@ -136,6 +149,11 @@ public class Host
         if (Game.Instance != null && Player.Instance != null && Game.Instance.IsInGame) Maze(sb);
         if (PlayerManager.Instance != null)
             sb.AppendLine($"score {Game.Instance.Score}  coins {PlayerManager.Instance.PlayerCoins}  best {PlayerManager.Instance.HighScore}");
+        if (Scenes.Hand != null && Scenes.Hand.localScale != Vector3.zero && Player.Instance != null)
+        {
+            Vector3 offset = Scenes.Hand.position - Player.Instance.transform.position;
+            sb.AppendLine($"hand {Mathf.RoundToInt(offset.x)} {Mathf.RoundToInt(offset.z)}");
+        }
         var boost = CharacterManager.Instance?.ActiveBoostPowerup;
         if (boost != null && boost.Timer.Counting) sb.AppendLine($"boost {boost.name} {boost.Timer.TimeLeft:0.0}s");
         foreach (var n in UTNotifications.Manager.Instance.Scheduled)

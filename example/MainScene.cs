@@ -14,6 +14,9 @@ static partial class Scenes
     /// <summary>The full-screen blocker of UIBlocker; taps do nothing while it is on.</summary>
     public static GameObject Blocker;
 
+    /// <summary>The tutorial's hand, shown while its scale is not zero.</summary>
+    public static Transform Hand;
+
     static readonly string[] activeBoosts = { "Ghost", "ClearBoard", "JumpOver", "Magnet", "RunAway", "ActiveScoreMultiplier", "Snowfall", "Soundwave" };
 
     static (string, float, StateMachineBehaviour[]) State(string trigger, float length, params StateMachineBehaviour[] behaviours) => (trigger, length, behaviours);
@@ -138,8 +141,8 @@ static partial class Scenes
     static GameObject BuildHand()
     {
         var go = Make("FTUHand", ui: false);
-        var hand = Make("Hand", go.transform, ui: false);
-        go.Add<FTUHandManager>("hand", hand.transform);
+        Hand = Make("Hand", go.transform, ui: false).transform;
+        go.Add<FTUHandManager>("hand", Hand);
         return go;
     }
 
@@ -331,8 +334,6 @@ static partial class Scenes
         var row = Make("ScoreRow", p);
         Animator(row, true, State("Show", 0.25f));
         var coinBar = Make("CoinBar", p);
-        var coins = Text("Coins", coinBar.transform);
-        coins.gameObject.Add<ObserverText>();
 
         var gift = Cell<PostGameGiftCell>("Gift", p, "Available", "Waiting", "Received");
         var g = gift.transform;
@@ -354,7 +355,6 @@ static partial class Scenes
         panel.Set("scoreRowAnimator", row.GetComponent<Animator>(), "cells", new[] { gift, ad, garage, iap },
             "scoreText", Text("Score", row.transform), "bestScoreText", Text("Best", row.transform), "coinBar", coinBar.transform,
             "playButton", Button("Play", p, panel.PlayButtonPressed, "Play Again"));
-        panel.gameObject.AddComponent<CoinsShown>().text = coins.GetComponent<ObserverText>();
     }
 
     static void BuildGachaPanel(Transform canvas)
@@ -373,9 +373,10 @@ static partial class Scenes
             var copy = Rect("PieceSlot", bt, 100, 100);
             var image = Image("PieceImage", bt);
             var unlock = Make("UnlockEffect", bt).Add<ParticleSystem>();
+            var open = Make("Open", bt);
             b.Set("puzzlePieceSlam", Load<AudioClip>("Sounds/PuzzlePieceSlam"), "disabledPiece", Text("Closed", bt, "?").gameObject,
-                "enabledPiece", Make("Open", bt), "duplicateObject", Text("Duplicate", bt, "Duplicate!").gameObject,
-                "characterText", Text("Car", bt), "pieceImage", image, "pieceTransformCopy", copy.transform,
+                "enabledPiece", open, "duplicateObject", Text("Duplicate", bt, "Duplicate!").gameObject,
+                "characterText", Text("Car", open.transform), "pieceImage", image, "pieceTransformCopy", copy.transform,
                 "slideOutTransform", Rect("SlideOut", p, 100, 100).transform, "coinStormTarget", coins.transform, "unlockEffect", unlock);
             var button = b;
             Animator(b.gameObject, true, State("Clicked", 0.6f, Events((0.5f, button.Reveal), (1, button.Finish))));
@@ -389,11 +390,4 @@ static partial class Scenes
     }
 
     static Poolable Prefab(string path) => Load<Poolable>("Prefabs/" + path);
-}
-
-/// <summary>The post-game coin bar: the player's coins, bound when the bar wakes (the scene's own link).</summary>
-class CoinsShown : MonoBehaviour
-{
-    public ObserverText text;
-    void Start() => text.SetFormatString(PlayerManager.Instance.PlayerCoins);
 }

@@ -1,5 +1,6 @@
 // Starts the host and reads the player's commands from standard input, one a line:
-// tap PATH, swipe up|down|left|right, back, wait SECONDS, gui LABEL, pause, resume, show, quit.
+// tap PATH, swipe up|down|left|right, pick PATH OPTION, back, wait SECONDS, gui LABEL, pause, resume,
+// show, quit.
 using System;
 using System.Globalization;
 
@@ -8,7 +9,7 @@ static class Program
     static void Main(string[] args)
     {
         var host = new Host(Array.IndexOf(args, "--development") >= 0);
-        Console.WriteLine("Commands: tap PATH, swipe up|down|left|right, back, wait SECONDS, gui LABEL, pause, resume, show, quit");
+        Console.WriteLine("Commands: tap PATH, swipe up|down|left|right, pick PATH OPTION, back, wait SECONDS, gui LABEL, pause, resume, show, quit");
         string line;
         while (!UnityEngine.Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -21,6 +22,10 @@ static class Program
             {
                 case "tap": error = host.Tap(arg); break;
                 case "swipe": error = host.Swipe(arg); break;
+                case "pick":
+                    int split = arg.IndexOf(' ');
+                    error = split < 0 ? "pick needs a path and an option" : host.Pick(arg.Substring(0, split), arg.Substring(split + 1).Trim());
+                    break;
                 case "back": host.Back(); break;
                 case "wait":
                     if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)) host.Wait(seconds);
