@@ -80,6 +80,7 @@ public abstract class Play : IDisposable
         start.Environment["DOTNET_SYSTEM_GLOBALIZATION_INVARIANT"] = "1";
         using (var game = Process.Start(start))
         {
+            game.BeginErrorReadLine();
             foreach (var command in commands) game.StandardInput.WriteLine(command);
             game.StandardInput.Close();
             string output = game.StandardOutput.ReadToEnd();

@@ -284,14 +284,10 @@ namespace UnityEngine
                     {
                         if (c is MonoBehaviour mb) Activate(mb);
                     }
-                    else
+                    else if (c is MonoBehaviour mb)
                     {
-                        if (c is MonoBehaviour mb)
-                        {
-                            foreach (var co in mb.coroutines.ToArray()) co.Stop();
-                            Deactivate(mb);
-                        }
-                        if (c is Animator an) an.ResetState();
+                        foreach (var co in mb.coroutines.ToArray()) co.Stop();
+                        Deactivate(mb);
                     }
                 }
             }

@@ -388,8 +388,6 @@ namespace UnityEngine
             foreach (var b in s.behaviours) Engine.Run(() => b.OnStateExit(this, info, 0));
         }
 
-        internal void ResetState() => current = null;
-
         internal void Restart()
         {
             current = null;
