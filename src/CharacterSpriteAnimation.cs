@@ -63,6 +63,12 @@ public class CharacterSpriteAnimation : MonoBehaviour {
     }
   }
 
+  void OnDestroy() {
+    for (int i = 0; i < info.Length; ++i) {
+      Destroy(info[i].material);
+    }
+  }
+
   void Update() {
     for (int i = 0; i < info.Length; ++i) {
       Vector2 offset = info[i].joint.localPosition;

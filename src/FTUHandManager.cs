@@ -110,6 +110,7 @@ public class FTUHandManager : MonoBehaviour
     {
         if (hand.localScale != Vector3.zero)
         {
+            handSequence.Kill();
             hand.DOKill();
             hand.DOScale(Vector3.zero, 0.3f);
         }

@@ -89,7 +89,7 @@ public class FyberAdModule : MKAdModule {
 
         if (result.AdFormat != AdFormat.REWARDED_VIDEO) return;
 
-        if (result.Status == AdStatus.ABORT) {
+        if (result.Status == AdStatus.ABORT || result.Message != AD_COMPLETE_MESSAGE) {
             OnAdWatchFailure(result.Message);
         }
         else {

@@ -198,7 +198,7 @@ public class Grid
                 return (current.z += direction.z) * direction.z < end.z * direction.z;
             }
 
-            return true;
+            return current.z * direction.z < end.z * direction.z;
         }
 
         public override void Reset()

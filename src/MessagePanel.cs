@@ -40,7 +40,7 @@ public class MessagePanel : Panel
 
 		this.messages.Clear();
 		
-		this.messages = messages;
+		this.messages = new List<string>(messages);
 		SetMessageTerm(this.messages[index]);
 		onCloseAction = onComplete;
 		
@@ -54,6 +54,7 @@ public class MessagePanel : Panel
 
 	public void ShowTerms(List<string> messageTerms, Action onComplete = null, MessageType messageType = MessageType.OK)
 	{
+		messageTerms = new List<string>(messageTerms);
 		for(int i = 0; i < messageTerms.Count; i++)
 		{
 			messageTerms[i] = ScriptLocalization.Get(messageTerms[i]);
@@ -140,14 +141,13 @@ public class MessagePanel : Panel
 			index = 0;
 			messages.Clear();
 			
-			if (onCloseAction != null)
+			Action action = onCloseAction;
+			Close();
+
+			if (action != null)
 			{
-				Action action = onCloseAction;
-				onCloseAction = null;
 				action();
 			}
-
-			Close();
 		}
 		else
 		{

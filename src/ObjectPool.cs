@@ -17,7 +17,7 @@ public static class ObjectPool {
 		Poolable item;
 		if (pool.Count > 0) {
 			item = pool.Pop();
-			item.transform.SetParent(parent);
+			item.transform.SetParent(parent, false);
 		} else {
 			item = Object.Instantiate(prefab, parent, false) as Poolable;
 			item.Prefab = prefab;

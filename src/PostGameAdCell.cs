@@ -38,6 +38,7 @@ public class PostGameAdCell : PostGameCell
         // If no ad is available then don't show
         if (!MKAdManager.AdAvailable())
         {
+            forceHideNextRound = false;
             return true;
         }
 

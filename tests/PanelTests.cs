@@ -1,5 +1,6 @@
 // PanelManager's stack of panels and the game's time scale, on plain panels added to the main
-// scene's canvas beside the game's own.
+// scene's canvas beside the game's own; the message panel's messages and their callbacks.
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -52,5 +53,21 @@ public class PanelTests : Play
         Assert.True(paused.gameObject.activeSelf);
         Assert.Same(paused, manager.GetActivePanel());
         Assert.Equal(0, Time.timeScale);
+    }
+
+    [Fact]
+    public void AMessageShownWhenTheLastOneIsAcknowledgedStaysUpWithItsOwnCallback()
+    {
+        LaunchPastTutorial();
+        var panel = PanelManager.Instance.GetPanel<MessagePanel>();
+        var messages = new List<string> { "One", "Two" };
+        bool done = false;
+        panel.Show(messages, () => panel.Show(messages, () => done = true));
+        Tap("Canvas/Message/Okay");
+        Tap("Canvas/Message/Okay");
+        Assert.Contains("[Message] OK | One", Screen);
+        Tap("Canvas/Message/Okay");
+        Tap("Canvas/Message/Okay");
+        Assert.True(done);
     }
 }

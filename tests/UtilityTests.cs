@@ -82,6 +82,19 @@ public class UtilityTests : Play
         Assert.Equal(new Vector2(0.5f, 0.5f), turned.mainTextureOffset);
     }
 
+    [Fact]
+    public void APooledItemComesBackAtItsOwnScaleUnderAScaledParent()
+    {
+        var prefab = new GameObject("Coin").AddComponent<Poolable>();
+        prefab.transform.localScale = Vector3.one * 3;
+        var canvas = new GameObject("Canvas").transform;
+        canvas.localScale = Vector3.one * 0.5f;
+        var item = ObjectPool.Spawn(prefab, new GameObject("Row").transform);
+        ObjectPool.Despawn(item);
+        Assert.Same(item, ObjectPool.Spawn(prefab, canvas));
+        Assert.Equal(Vector3.one * 3, item.transform.localScale);
+    }
+
     class Hours : RegisterGlobalParameters
     {
         public override string GetParameterValue(string name) => name == "HOURS" ? "5" : null;

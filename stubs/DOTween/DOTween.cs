@@ -3,9 +3,10 @@
 // first tween, kept across scenes, made again once the world is reset), in scaled time or, with
 // SetUpdate(true), unscaled time. A tweener takes its start value when it starts (or at ForceInit).
 // A sequence plays its parts at their positions; within a frame, starts, ends and callbacks come
-// in time order (at one moment, in the order of the parts' positions), each completion once. What
-// a running sequence's own callback appends or joins plays from that moment on. A tween whose
-// target was destroyed is dropped; DOKill stops a target's tweens, those inside sequences too.
+// in time order (at one moment, in the order of the parts' positions), each completion once. A
+// sequence that has started, or sits in another, is locked: a tween added to it then plays on its
+// own. A tween whose target was destroyed is dropped; DOKill stops a target's tweens that are not
+// in a sequence, and Kill stops a tween (a sequence with all it holds).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -69,6 +70,7 @@ namespace DG.Tweening
         internal Ease ease = Ease.OutQuad;
 
         public bool IsPlaying() => !complete && !killed;
+        public void Kill() => killed = true;
         public bool IsComplete() => complete;
         public void ForceInit()
         {
@@ -79,7 +81,7 @@ namespace DG.Tweening
 
         internal virtual void Begin() { }
         internal abstract void Move(float t);
-        internal virtual void Kill(object killTarget) { if (target == killTarget) killed = true; }
+        internal void Kill(object killTarget) { if (target == killTarget) killed = true; }
 
         internal void Goto(float t)
         {
@@ -137,13 +139,13 @@ namespace DG.Tweening
 
         internal Sequence() { }
 
-        // While the sequence plays, what it appends starts at the playhead.
-        float End => begun ? time : duration;
+        bool Locked => begun || parent != null;
 
-        public Sequence Append(Tween t) => Insert(End, t);
+        public Sequence Append(Tween t) => Insert(duration, t);
         public Sequence Join(Tween t) => Insert(last, t);
         public Sequence Insert(float atPosition, Tween t)
         {
+            if (Locked) return this;
             t.parent = this;
             t.at = last = atPosition;
             int k = items.Count;
@@ -152,26 +154,19 @@ namespace DG.Tweening
             Extend(atPosition + t.duration);
             return this;
         }
-        public Sequence AppendCallback(TweenCallback callback) => InsertCallback(End, callback);
+        public Sequence AppendCallback(TweenCallback callback) => InsertCallback(duration, callback);
         public Sequence InsertCallback(float atPosition, TweenCallback callback) => Insert(atPosition, new SequenceCallback { onComplete = callback });
         public Sequence AppendInterval(float interval)
         {
-            last = End;
+            if (Locked) return this;
+            last = duration;
             Extend(last + interval);
             return this;
         }
 
         void Extend(float end)
         {
-            if (end <= duration) return;
-            duration = end;
-            parent?.Extend(at + end);
-        }
-
-        internal override void Kill(object killTarget)
-        {
-            base.Kill(killTarget);
-            foreach (var i in items) i.Kill(killTarget);
+            if (end > duration) duration = end;
         }
 
         // Goes from one start, end or callback to the next up to t, so they happen in time order.
