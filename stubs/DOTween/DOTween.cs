@@ -81,7 +81,6 @@ namespace DG.Tweening
 
         internal virtual void Begin() { }
         internal abstract void Move(float t);
-        internal void Kill(object killTarget) { if (target == killTarget) killed = true; }
 
         internal void Goto(float t)
         {

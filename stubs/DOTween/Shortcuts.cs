@@ -80,7 +80,7 @@ namespace DG.Tweening
 
         public static void DOKill(this Component target)
         {
-            foreach (var t in DOTween.active) if (t.parent == null) t.Kill(target);
+            foreach (var t in DOTween.active) if (t.parent == null && t.target == target) t.Kill();
         }
     }
 }
