@@ -224,10 +224,10 @@ public class Game : Singleton<Game>
     {
         // All masks from every asset are flattened into one array that ChooseRoadPrefab scans in
         // full for each wall cell.
-        CellMaskAsset[] cma = Resources.LoadAll<CellMaskAsset>("CellMasks/");
+        CellMaskAsset[] maskAssets = Resources.LoadAll<CellMaskAsset>("CellMasks/");
         var tempCellMasks = new List<CellMask>();
 
-        foreach (CellMaskAsset maskAsset in cma)
+        foreach (CellMaskAsset maskAsset in maskAssets)
         {
             tempCellMasks.AddRange(maskAsset.GetCellMasks());
         }
@@ -238,7 +238,7 @@ public class Game : Singleton<Game>
 
     void LoadSegments()
     {
-        SegmentAsset[] s = Resources.LoadAll<SegmentAsset>("Segments/");
+        SegmentAsset[] segmentAssets = Resources.LoadAll<SegmentAsset>("Segments/");
 
         // One bucket per transition type, indexed by the enum value; NextSegment picks from the
         // bucket of the required lower transition.
@@ -246,7 +246,7 @@ public class Game : Singleton<Game>
 
         foreach (SegmentTransitionType transitionType in Enum<SegmentTransitionType>.Values)
         {
-            segments[(int)transitionType] = s.Where(x => x.LowerTransitionType == transitionType).ToArray();
+            segments[(int)transitionType] = segmentAssets.Where(x => x.LowerTransitionType == transitionType).ToArray();
         }
     }
 
@@ -758,17 +758,17 @@ public class Game : Singleton<Game>
     /// to 0. The index lives on the EnemyInfo, so the rotation carries over between spawns. With
     /// only one rig, that rig is returned even if it matches.
     /// </summary>
-    Poolable GetEnemyRigPrefab(EnemyInfo enemyType)
+    Poolable GetEnemyRigPrefab(EnemyInfo enemyInfo)
     {
-        Poolable prefab = enemyType.alternateRigPrefabs[enemyType.rigPrefabIndex];
+        Poolable prefab = enemyInfo.alternateRigPrefabs[enemyInfo.rigPrefabIndex];
 
         if(prefab == Singleton<CharacterManager>.Instance.SelectedCharacter.Player)
         {
-            enemyType.rigPrefabIndex = (enemyType.rigPrefabIndex + 1) % enemyType.alternateRigPrefabs.Length;
-            prefab = enemyType.alternateRigPrefabs[enemyType.rigPrefabIndex];
+            enemyInfo.rigPrefabIndex = (enemyInfo.rigPrefabIndex + 1) % enemyInfo.alternateRigPrefabs.Length;
+            prefab = enemyInfo.alternateRigPrefabs[enemyInfo.rigPrefabIndex];
         }
 
-        enemyType.rigPrefabIndex = (enemyType.rigPrefabIndex + 1) % enemyType.alternateRigPrefabs.Length;
+        enemyInfo.rigPrefabIndex = (enemyInfo.rigPrefabIndex + 1) % enemyInfo.alternateRigPrefabs.Length;
 
         return prefab;
     }
