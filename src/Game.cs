@@ -1106,7 +1106,7 @@ public class Game : Singleton<Game>
     /// </summary>
     IEnumerator PlayInGameMusic()
     {
-        if((bool)MKAudioManager.MusicEnabled)
+        if(MKAudioManager.MusicEnabled)
         {
             var intro = MKAudioManager.Play(inGameIntroMusic);
             while (intro.isPlaying)
