@@ -77,8 +77,8 @@ public class CharacterManager : Singleton<CharacterManager> {
   }
 
   void OnPlayerDie() {
-    int activeBoostLevel = (int) SelectedCharacter.Level;
-    float passiveBoostAmount = SelectedCharacter.PassiveBoost.CalculateBoostValue(activeBoostLevel);
+    int characterLevel = (int) SelectedCharacter.Level;
+    float passiveBoostAmount = SelectedCharacter.PassiveBoost.CalculateBoostValue(characterLevel);
     BoostType passiveBoostType = selectedCharacter.PassiveBoost.Type;
 
     switch (passiveBoostType) {
