@@ -85,16 +85,16 @@ public class PuzzleBoard : MonoBehaviour {
 
         switch(activeCharacter.PiecesRequired)
         {
-            case 4:
+            case (int)PiecesRequired.Small:
                 boardName = smallBoardName;
                 break;
-            case 9:
+            case (int)PiecesRequired.Medium:
                 boardName = mediumBoardName;
                 break;
-            case 16:
+            case (int)PiecesRequired.Large:
                 boardName = largeBoardName;
                 break;
-            case 2:
+            case (int)PiecesRequired.FTU:
                 boardName = ftuBoardName;
                 break;
         }
