@@ -63,12 +63,12 @@ public class MainMenuPanel : Panel, IPurchaseListener
     // Reveal animation variables//
     private static bool IsLevelUpSequence
     {
-        get { return (int)Singleton<CharacterManager>.Instance.SelectedCharacter.Level > 1; }
+        get { return Singleton<CharacterManager>.Instance.SelectedCharacter.Level > 1; }
     }
 
     private static int LastLevel
     {
-        get { return (int)Singleton<CharacterManager>.Instance.SelectedCharacter.Level - 1; }
+        get { return Singleton<CharacterManager>.Instance.SelectedCharacter.Level - 1; }
     }
 
     private static Sequence revealSequence;
@@ -158,12 +158,12 @@ public class MainMenuPanel : Panel, IPurchaseListener
     public void CarChanged(CharacterObject character)
     {
         carName.text = character.CharacterName;
-        starRating.SetStarRating((int)character.Level);
+        starRating.SetStarRating(character.Level);
 
         activeBoostImage.sprite = character.ActiveBoost.UISprite;
         SetActiveBoostText(character);
         passiveBoostImage.sprite = character.PassiveBoost.UISprite;
-        passiveBoostText.text = character.PassiveBoost.CalculateBoostValue((int)character.Level).ToString("0%");
+        passiveBoostText.text = character.PassiveBoost.CalculateBoostValue(character.Level).ToString("0%");
 
         abilities.SetActive(character.IsUnlocked);
 
@@ -221,17 +221,17 @@ public class MainMenuPanel : Panel, IPurchaseListener
 
     private void SetActiveBoostText(CharacterObject character, bool displayLastLevel = false)
     {
-        int numerator = (int)character.Level;
-        int denominator = (int)character.Level > 1 && displayLastLevel ? 1 : 0;
-        int characterLevelLookup = numerator - denominator;
+        int currentLevel = character.Level;
+        int levelsBack = character.Level > 1 && displayLastLevel ? 1 : 0;
+        int characterLevelLookup = currentLevel - levelsBack;
         activeBoostText.text = character.ActiveBoost.CalculateBoostValue(characterLevelLookup) + "s";
     }
 
     private void SetPassiveBoostText(CharacterObject character, bool displayLastLevel = false)
     {
-        int numerator = (int)character.Level;
-        int denominator = (int)character.Level > 1 && displayLastLevel ? 1 : 0;
-        int characterLevelLookup = numerator - denominator;
+        int currentLevel = character.Level;
+        int levelsBack = character.Level > 1 && displayLastLevel ? 1 : 0;
+        int characterLevelLookup = currentLevel - levelsBack;
         
         passiveBoostText.text = character.PassiveBoost.CalculateBoostValue(characterLevelLookup).ToString("0%");
     }
@@ -378,7 +378,7 @@ public class MainMenuPanel : Panel, IPurchaseListener
 
         characterUnlockSequence.AppendInterval(1f);
 
-        characterUnlockSequence.AppendCallback(() => starRating.SetStarRating((int)Singleton<CharacterManager>.Instance.SelectedCharacter.Level));
+        characterUnlockSequence.AppendCallback(() => starRating.SetStarRating(Singleton<CharacterManager>.Instance.SelectedCharacter.Level));
 
         characterUnlockSequence.AppendInterval(0.4f);
         characterUnlockSequence.AppendCallback(() =>
