@@ -65,7 +65,7 @@ public class CharacterScrollController : ScrollController
 
         if(onComplete != null)
         {
-            carContentList[position].SetState((int)CharacterManager.Instance.Characters[position].Level < 2);
+            carContentList[position].SetState(CharacterManager.Instance.Characters[position].Level < 2);
         }
 
         GetCarContentAtIndex(position).Select();
