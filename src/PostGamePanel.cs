@@ -84,8 +84,8 @@ public class PostGamePanel : Panel
 
             if (cell is PostGameAdCell)
             {
-                PostGameAdCell giftCell = (PostGameAdCell)cell;
-                giftCell.ForceHideNextRound();
+                PostGameAdCell adCell = (PostGameAdCell)cell;
+                adCell.ForceHideNextRound();
             }
         }
 
@@ -98,14 +98,14 @@ public class PostGamePanel : Panel
         {
             if (cell is PostGameAdCell)
             {
-                var giftCell = (PostGameAdCell)cell;
-                giftCell.ForceHideNextRound();
+                var adCell = (PostGameAdCell)cell;
+                adCell.ForceHideNextRound();
             }
 
             if (cell is PostGameGarageCell)
             {
-                PostGameGarageCell giftCell = (PostGameGarageCell)cell;
-                giftCell.ForceHighlightGarageButton(true);
+                PostGameGarageCell garageCell = (PostGameGarageCell)cell;
+                garageCell.ForceHighlightGarageButton(true);
             }
         }
 
@@ -119,8 +119,8 @@ public class PostGamePanel : Panel
         {
             if (cell is PostGameGarageCell)
             {
-                PostGameGarageCell giftCell = (PostGameGarageCell)cell;
-                giftCell.ForceHighlightGarageButton(false);
+                PostGameGarageCell garageCell = (PostGameGarageCell)cell;
+                garageCell.ForceHighlightGarageButton(false);
             }
         }
     }
