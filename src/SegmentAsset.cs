@@ -35,7 +35,7 @@ public class SegmentAsset : ScriptableObject
 
     public int Rows
     {
-        get { return grid.Length / 27; }
+        get { return grid.Length / Grid.Columns; }
     }
 
     public SegmentTransitionType LowerTransitionType
@@ -55,17 +55,17 @@ public class SegmentAsset : ScriptableObject
 
     public SegmentCell this[Point p]
     {
-        get { return grid[p.z * 27 + p.x]; }
+        get { return grid[p.z * Grid.Columns + p.x]; }
         set
         {
-            grid[p.z * 27 + p.x] = value;
+            grid[p.z * Grid.Columns + p.x] = value;
             InvalidateCounts();
         }
     }
 
     public Point Wrap(Point p)
     {
-        return new Point((p.x % 27 + 27) % 27, (p.z % height + height) % height);
+        return new Point((p.x % Grid.Columns + Grid.Columns) % Grid.Columns, (p.z % height + height) % height);
     }
 
     public SegmentCounts Counts
