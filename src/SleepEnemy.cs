@@ -75,8 +75,6 @@ public sealed class SleepEnemy : TeethEnemy {
     } else if(awakeMoves-- <= 0) {
       direction = Point.zero;
 
-      Vector3 euler = transform.localRotation.eulerAngles;
-
       EnableSleepEffect(true);
     } else {
       base.OnCentered();
