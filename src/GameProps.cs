@@ -11,9 +11,9 @@ public class GameProps : MonoBehaviour
     void Awake()
     {
         this.grid = Game.Instance.Grid;
-        PropMaskAsset[] source = Resources.LoadAll<PropMaskAsset>("PropMasks/");
-        Array.Sort<PropMaskAsset>(source);
-        this.propBins = (from p in source
+        PropMaskAsset[] masks = Resources.LoadAll<PropMaskAsset>("PropMasks/");
+        Array.Sort<PropMaskAsset>(masks);
+        this.propBins = (from p in masks
             select new PropAndWeight
             {
                 bin = new PropMaskBin
@@ -41,35 +41,32 @@ public class GameProps : MonoBehaviour
 
     private float BinChance(IEnumerable<float> chances)
     {
-        float num = 1f;
-        float num2 = 0f;
-        foreach (float num3 in chances)
+        float missChance = 1f;
+        float hitChance = 0f;
+        foreach (float chance in chances)
         {
-            num2 += num3 * num;
-            num *= 1f - num3;
+            hitChance += chance * missChance;
+            missChance *= 1f - chance;
         }
-        return num2;
+        return hitChance;
     }
 	
     public void ChoosePropsForRows(int zStart, int zEnd)
     {
-        PropMaskBin[] array = this.propBins;
-        for (int i = 0; i < array.Length; i++)
+        foreach (PropMaskBin bin in this.propBins)
         {
-            PropMaskBin bin = array[i];
-
-			var point = new Point(Grid.Columns - bin.size.x, zEnd - bin.size.z);
+			var start = new Point(Grid.Columns - bin.size.x, zEnd - bin.size.z);
 			var end = new Point(-1, zStart - 1);
 
-			foreach (var point2 in Grid.rectangleEnumerator.Initialize(point, end))
+			foreach (var origin in Grid.rectangleEnumerator.Initialize(start, end))
 			{
-				if (grid[point2].group == bin.group && UnityEngine.Random.value <= bin.chance)
+				if (grid[origin].group == bin.group && UnityEngine.Random.value <= bin.chance)
 				{
 					bool blocked = false;
 
-					foreach (var point3 in Grid.rectangleEnumerator2.Initialize(point2, point2 + bin.size))
+					foreach (var cell in Grid.rectangleEnumerator2.Initialize(origin, origin + bin.size))
 					{
-						if (grid[point3].isProp)
+						if (grid[cell].isProp)
 						{
 							blocked = true;
 							break;
@@ -81,12 +78,12 @@ public class GameProps : MonoBehaviour
 						continue;
 					}
 
-					foreach (var point3 in Grid.rectangleEnumerator2)
+					foreach (var cell in Grid.rectangleEnumerator2)
 					{
-						grid[point3].isProp = true;
+						grid[cell].isProp = true;
 					}
 
-					GridCell gridCell = grid[point2];
+					GridCell gridCell = grid[origin];
 
 					gridCell.prop = MKExtensions.WeightedRandom(bin.props, (PropWeight p) => p.weight).prop;
 					gridCell.propPosition = 0.5f * (Vector3)(bin.size - Point.one);
