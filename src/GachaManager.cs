@@ -156,7 +156,7 @@ public class GachaManager : Singleton<GachaManager>
     private float PuzzlePieceCount(CharacterObject character)
     {
         if (character.IsMaxLevel) return 0;
-        return ((float)character.PiecesRequired) / 16f;
+        return character.PiecesRequired / 16f;
     }
 
     //- Active boost variety where unlocked characters with the same powerup decrements the chance overall (4)
@@ -199,9 +199,9 @@ public class GachaManager : Singleton<GachaManager>
 
         int piece = 0;
         int rerollAmount = Mathf.Min(100, Mathf.CeilToInt(duplicateRerollCount));
-        float rerollChance = (float)character.CurrentPieceCount / (float)character.PiecesRequired;
+        float rerollChance = (float)character.CurrentPieceCount / character.PiecesRequired;
 
-        float totalRerollChance = (float)characters.Sum((c) => c.CurrentPieceCount) / (float)characters.Sum((c) => c.PiecesRequired);
+        float totalRerollChance = (float)characters.Sum((c) => c.CurrentPieceCount) / characters.Sum((c) => c.PiecesRequired);
         float maxRerollsChance = Mathf.Min(rerollChance, totalRerollChance);
         if (rerollChance == 1)
         {
@@ -238,7 +238,7 @@ public class GachaManager : Singleton<GachaManager>
         info.character = character;
         info.pieceNumber = piece;
         info.previousPiecesMask = character.CurrentPiecesMask;
-        info.beforeCoins = (int)Singleton<PlayerManager>.Instance.PlayerCoins;
+        info.beforeCoins = Singleton<PlayerManager>.Instance.PlayerCoins;
         var lastLevel = (int)character.Level;
 
         if (character.GetPiece(piece))
@@ -263,7 +263,7 @@ public class GachaManager : Singleton<GachaManager>
             }
         }
 
-        info.afterCoins = (int)Singleton<PlayerManager>.Instance.PlayerCoins;
+        info.afterCoins = Singleton<PlayerManager>.Instance.PlayerCoins;
 
         if (Game.DebugMode)
         {
