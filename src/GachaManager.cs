@@ -208,10 +208,10 @@ public class GachaManager : Singleton<GachaManager>
             maxRerollsChance = 1;
         }
 
-        bool debugPieceFlag = forcedCharacter != null || maxRerollsChance <= 0;
+        bool alwaysNewPiece = forcedCharacter != null || maxRerollsChance <= 0;
         do
         {
-            if (debugPieceFlag || UnityEngine.Random.value > maxRerollsChance)
+            if (alwaysNewPiece || UnityEngine.Random.value > maxRerollsChance)
             {
                 piece = ((Mask)(~(int)character.CurrentPiecesMask & (int)character.CompletePiecesMask)).RandomIndex; // Pick a random incomplete piece
                 duplicateRerollCount.Value = Mathf.Max(0, (float)duplicateRerollCount - duplicateRerollDecrement);
