@@ -16,7 +16,7 @@ public class PostGameGarageCell : PostGameCell
 
     protected override void Init()
     {
-        Singleton<PlayerManager>.Instance.PlayerCoins.AddObserver(new ValueChangedEvent(CoinAmountChanged));
+        Singleton<PlayerManager>.Instance.PlayerCoins.AddObserver(CoinAmountChanged);
     }
 
     private void CoinAmountChanged()
