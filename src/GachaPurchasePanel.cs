@@ -65,7 +65,7 @@ public class GachaPurchasePanel : Panel
     private void ResetCoinsText()
     {
         coinsText.ChangeStyle = TextChangeStyle.Instant;
-        fakeCoins.Value = (int)PlayerManager.Instance.PlayerCoins;
+        fakeCoins.Value = PlayerManager.Instance.PlayerCoins;
         coinsText.ChangeStyle = TextChangeStyle.TweenUnscaled;
     }
 
