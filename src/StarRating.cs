@@ -8,8 +8,8 @@ public class StarRating : MonoBehaviour {
     private void Awake() {
         stars = new List<GameObject>();
         foreach (Transform child in transform) {
-            Transform s = child.GetChild(1);
-            stars.Add(s.gameObject);
+            Transform star = child.GetChild(1);
+            stars.Add(star.gameObject);
         }
     }
 
