@@ -9,13 +9,13 @@ public class FTUBuyGacha : FTUGoToGarage
     public override void PrepareStep()
     {
         base.PrepareStep();
-        Singleton<PanelManager>.Instance.GetPanel<InGameHUDPanel>().ConfigureForNormal();
-        Singleton<GachaManager>.Instance.ConfigureForFTU(forceCharacter);
+        PanelManager.Instance.GetPanel<InGameHUDPanel>().ConfigureForNormal();
+        GachaManager.Instance.ConfigureForFTU(forceCharacter);
     }
 
     public override void CompleteStep()
     {
         base.CompleteStep();
-        Singleton<GachaManager>.Instance.ConfigureForNormal();
+        GachaManager.Instance.ConfigureForNormal();
     }
 }

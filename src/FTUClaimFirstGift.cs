@@ -5,13 +5,13 @@ public class FTUClaimFirstGift : FTUStep
 {
     public override void PrepareStep()
     {
-        PostGamePanel postGamePanel = Singleton<PanelManager>.Instance.GetPanel<PostGamePanel>();
+        PostGamePanel postGamePanel = PanelManager.Instance.GetPanel<PostGamePanel>();
         postGamePanel.ConfigureForFreeCoins();
     }
 
     public override void CompleteStep()
     {
-        PostGamePanel postGamePanel = Singleton<PanelManager>.Instance.GetPanel<PostGamePanel>();
+        PostGamePanel postGamePanel = PanelManager.Instance.GetPanel<PostGamePanel>();
         postGamePanel.ConfigureForNormal();
     }
 }

@@ -5,7 +5,7 @@ public class FTUForceStartGame : FTUStep
 {
     public override void PrepareStep()
     {
-        Singleton<FTUManager>.Instance.CompleteStep(this);
+        FTUManager.Instance.CompleteStep(this);
     }
 
     public override void CompleteStep()

@@ -4,13 +4,13 @@ public class FTUGoToGarage : FTUStep
 {
     public override void PrepareStep()
     {
-        PostGamePanel postGamePanel = Singleton<PanelManager>.Instance.GetPanel<PostGamePanel>();
+        PostGamePanel postGamePanel = PanelManager.Instance.GetPanel<PostGamePanel>();
         postGamePanel.ConfigureForForcedGarage();
     }
 
     public override void CompleteStep()
     {
-        PostGamePanel postGamePanel = Singleton<PanelManager>.Instance.GetPanel<PostGamePanel>();
+        PostGamePanel postGamePanel = PanelManager.Instance.GetPanel<PostGamePanel>();
         postGamePanel.ConfigureForNormal();
     }
 }

@@ -27,16 +27,16 @@ public class FTUHandManager : MonoBehaviour
 
     public void Register()
     {
-        Singleton<Game>.Instance.OnGameStart.AddListener(ResetHand);
-        Singleton<Game>.Instance.OnPlayerMove.AddListener(PlayerMoved);
+        Game.Instance.OnGameStart.AddListener(ResetHand);
+        Game.Instance.OnPlayerMove.AddListener(PlayerMoved);
     }
 
     private void OnDestroy()
     {
-        if (Singleton<Game>.Instance != null)
+        if (Game.Instance != null)
         {
-            Singleton<Game>.Instance.OnGameStart.RemoveListener(ResetHand);
-            Singleton<Game>.Instance.OnPlayerMove.RemoveListener(PlayerMoved);
+            Game.Instance.OnGameStart.RemoveListener(ResetHand);
+            Game.Instance.OnPlayerMove.RemoveListener(PlayerMoved);
         }
     }
 
@@ -96,7 +96,7 @@ public class FTUHandManager : MonoBehaviour
         {
             case FTUState.Ready:
             case FTUState.PlayUp:
-                Singleton<FTUManager>.Instance.FTUTriggerOccured(FTUManager.FTUTriggers.SwipeUpFirstTime);
+                FTUManager.Instance.FTUTriggerOccured(FTUManager.FTUTriggers.SwipeUpFirstTime);
                 currentWaitTime = firstLeftWaitTime;
                 currentFTUState = FTUState.PlayLeft;
                 break;

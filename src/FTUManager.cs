@@ -35,12 +35,12 @@ public class FTUManager : Singleton<FTUManager>
 
     private void SkipMenuAndStart()
     {
-        Singleton<Game>.Instance.StartGame();
+        Game.Instance.StartGame();
 
-        var mainMenu = Singleton<PanelManager>.Instance.GetPanel<MainMenuPanel>();
+        var mainMenu = PanelManager.Instance.GetPanel<MainMenuPanel>();
         mainMenu.Hide(true);
 
-        var hud = Singleton<PanelManager>.Instance.GetPanel<InGameHUDPanel>();
+        var hud = PanelManager.Instance.GetPanel<InGameHUDPanel>();
         hud.ConfigureForFTU();
         hud.Show();
     }

@@ -162,14 +162,14 @@ public class GachaManager : Singleton<GachaManager>
     //- Active boost variety where unlocked characters with the same powerup decrements the chance overall (4)
     private float ActivePowerupVariety(CharacterObject character)
     {
-        bool powerUpIsDuplicate = Singleton<CharacterManager>.Instance.Characters.Any((c) => c.IsUnlocked && c.ActiveBoost == character.ActiveBoost);
+        bool powerUpIsDuplicate = CharacterManager.Instance.Characters.Any((c) => c.IsUnlocked && c.ActiveBoost == character.ActiveBoost);
         return powerUpIsDuplicate ? 0 : 1;
     }
 
     //- Passive boost variety where unlocked characters with the same powerup decrements the chance overall (5, same as active)
     private float PassivePowerupVariety(CharacterObject character)
     {
-        bool powerUpIsDuplicate = Singleton<CharacterManager>.Instance.Characters.Any((c) => c.IsUnlocked && c.PassiveBoost == character.PassiveBoost);
+        bool powerUpIsDuplicate = CharacterManager.Instance.Characters.Any((c) => c.IsUnlocked && c.PassiveBoost == character.PassiveBoost);
         return powerUpIsDuplicate ? 0 : 1;
     }
 
@@ -177,7 +177,7 @@ public class GachaManager : Singleton<GachaManager>
     private float FirstUnlockFudge(CharacterObject character)
     {
         if (character.PiecesRequired <= 4 && (int)character.Level <= 0
-            && Singleton<CharacterManager>.Instance.Characters.Sum((c) => c.IAP ? 0 : (int)c.Level) < 3)
+            && CharacterManager.Instance.Characters.Sum((c) => c.IAP ? 0 : (int)c.Level) < 3)
         {
             return 1;
         }
@@ -238,13 +238,13 @@ public class GachaManager : Singleton<GachaManager>
         info.character = character;
         info.pieceNumber = piece;
         info.previousPiecesMask = character.CurrentPiecesMask;
-        info.beforeCoins = Singleton<PlayerManager>.Instance.PlayerCoins;
+        info.beforeCoins = PlayerManager.Instance.PlayerCoins;
         var lastLevel = (int)character.Level;
 
         if (character.GetPiece(piece))
         {
             info.unlockType = GachaPieceUnlockType.DuplicatePiece;
-            Singleton<PlayerManager>.Instance.AddCoins(25);
+            PlayerManager.Instance.AddCoins(25);
             info.appliedPiecesMask = character.CurrentPiecesMask;
         }
         else
@@ -263,7 +263,7 @@ public class GachaManager : Singleton<GachaManager>
             }
         }
 
-        info.afterCoins = Singleton<PlayerManager>.Instance.PlayerCoins;
+        info.afterCoins = PlayerManager.Instance.PlayerCoins;
 
         if (Game.DebugMode)
         {
@@ -276,7 +276,7 @@ public class GachaManager : Singleton<GachaManager>
 
     private void UpdateCharacters()
     {
-        characters = Singleton<CharacterManager>.Instance.Characters.Where((c) => !c.IAP || c.IsUnlocked).OrderByDescending((c) => TotalValue(c)).ToList();
+        characters = CharacterManager.Instance.Characters.Where((c) => !c.IAP || c.IsUnlocked).OrderByDescending((c) => TotalValue(c)).ToList();
         highestPriority = TotalValue(characters[0]);
         if (highestPriority == 0)
         {

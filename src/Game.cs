@@ -762,7 +762,7 @@ public class Game : Singleton<Game>
     {
         Poolable prefab = enemyInfo.alternateRigPrefabs[enemyInfo.rigPrefabIndex];
 
-        if(prefab == Singleton<CharacterManager>.Instance.SelectedCharacter.Player)
+        if(prefab == CharacterManager.Instance.SelectedCharacter.Player)
         {
             enemyInfo.rigPrefabIndex = (enemyInfo.rigPrefabIndex + 1) % enemyInfo.alternateRigPrefabs.Length;
             prefab = enemyInfo.alternateRigPrefabs[enemyInfo.rigPrefabIndex];
@@ -876,8 +876,8 @@ public class Game : Singleton<Game>
     /// </summary>
     public void SwitchCharacter()
     {
-        playerInstance.SetRig(Singleton<CharacterManager>.Instance.SelectedCharacter.Player);
-        Singleton<GarageScene>.Instance.SwitchCharacter();
+        playerInstance.SetRig(CharacterManager.Instance.SelectedCharacter.Player);
+        GarageScene.Instance.SwitchCharacter();
     }
 
     /// <summary>
@@ -913,7 +913,7 @@ public class Game : Singleton<Game>
     /// <summary>
     /// Input is accepted only after StartGame and while the in-game HUD is the active panel.
     /// </summary>
-    public bool IsInputEnabled { get { return isStarted && Singleton<PanelManager>.Instance.GetActivePanel() == Singleton<PanelManager>.Instance.GetPanel<InGameHUDPanel>(); } }
+    public bool IsInputEnabled { get { return isStarted && PanelManager.Instance.GetActivePanel() == PanelManager.Instance.GetPanel<InGameHUDPanel>(); } }
     /// <summary>
     /// False while the garage is shown, because ShowGarage(true) disables the game camera.
     /// </summary>
@@ -945,8 +945,8 @@ public class Game : Singleton<Game>
     /// </summary>
     public void EndGame()
     {
-        Singleton<FTUManager>.Instance.FTUTriggerOccured(FTUManager.FTUTriggers.GameComplete);
-		Singleton<PanelManager>.Instance.ShowPanel<PostGamePanel>();
+        FTUManager.Instance.FTUTriggerOccured(FTUManager.FTUTriggers.GameComplete);
+		PanelManager.Instance.ShowPanel<PostGamePanel>();
 		OnGameEnd.Invoke();
     }
 
@@ -962,7 +962,7 @@ public class Game : Singleton<Game>
     /// </summary>
     public void RestartAndPlay()
     {
-        Singleton<TransitionPanel>.Instance.Show(TransitionDoorsClosedRestart);
+        TransitionPanel.Instance.Show(TransitionDoorsClosedRestart);
     }
 
     void TransitionDoorsClosedRestart()
@@ -978,7 +978,7 @@ public class Game : Singleton<Game>
     {
         RestartGame();
         yield return null;
-        Singleton<PanelManager>.Instance.GetPanel<MainMenuPanel>().Close();
+        PanelManager.Instance.GetPanel<MainMenuPanel>().Close();
         yield return null;
         StartGame();
     }
@@ -1028,7 +1028,7 @@ public class Game : Singleton<Game>
 
         OnGameReset.Invoke();
 
-        Singleton<PanelManager>.Instance.ResetActivePanels();
+        PanelManager.Instance.ResetActivePanels();
     }
 
     /// <summary>
@@ -1040,23 +1040,23 @@ public class Game : Singleton<Game>
     void InitializeGame()
     {
         playerInstance = (Player)ObjectPool.Spawn(playerInstance, new Point(13, 6), transform);
-        playerInstance.SetRig(Singleton<CharacterManager>.Instance.SelectedCharacter.Player);
+        playerInstance.SetRig(CharacterManager.Instance.SelectedCharacter.Player);
 
         ShowGarage(true);
 
-        Singleton<PanelManager>.Instance.ShowPanel<InGameHUDPanel>();
-        Singleton<PanelManager>.Instance.ShowPanel<MainMenuPanel>();
+        PanelManager.Instance.ShowPanel<InGameHUDPanel>();
+        PanelManager.Instance.ShowPanel<MainMenuPanel>();
 
         enemySpawnChance.Set(enemyInfoAsset.EnemySpawnChance, 1.0f);
         enemySpawnChance.SpawnChanceIncrement = enemySpawnIncrement.Value;
         
         powerupSpawnChance.Set(enemyInfoAsset.PowerupSpawnChance, 1 + GetPassiveBonus(BoostType.BoostNumber));
         coinSpawnChance.Set(enemyInfoAsset.CoinSpawnChance, 1 + GetPassiveBonus(BoostType.NumberCoins));
-        bigCoinSpawnChance.Set(enemyInfoAsset.CoinSpawnChance, Singleton<PlayerManager>.Instance.HasDoubler ? bigCoinSpawnMultiplier : 0);
+        bigCoinSpawnChance.Set(enemyInfoAsset.CoinSpawnChance, PlayerManager.Instance.HasDoubler ? bigCoinSpawnMultiplier : 0);
         bigPelletSpawnChance.Set(enemyInfoAsset.CoinSpawnChance, GetPassiveBonus(BoostType.BigPellets) * 20);
         // The power pellet prefab comes from the selected character's active boost, so
         // SetPickupPrefab places that character's version.
-        powerPelletPrefab = Singleton<CharacterManager>.Instance.SelectedCharacter.ActiveBoost.GameSprite;
+        powerPelletPrefab = CharacterManager.Instance.SelectedCharacter.ActiveBoost.GameSprite;
     }
 
     /// <summary>
@@ -1074,8 +1074,8 @@ public class Game : Singleton<Game>
 		else
 			PlayBackgroundMusic(BackGroundMusicType.InGame);
 
-        if(Singleton<GarageScene>.Instance != null)
-            Singleton<GarageScene>.Instance.ShowCamera(show);
+        if(GarageScene.Instance != null)
+            GarageScene.Instance.ShowCamera(show);
     }
 
     void PlayBackgroundMusic(BackGroundMusicType musicType)
@@ -1123,7 +1123,7 @@ public class Game : Singleton<Game>
     /// </summary>
     float GetPassiveBonus(BoostType type)
     {
-        var character = Singleton<CharacterManager>.Instance.SelectedCharacter;
+        var character = CharacterManager.Instance.SelectedCharacter;
         if (character.PassiveBoost.Type == type)
         {
             return character.PassiveBoost.CalculateBoostValue((int)character.Level);
@@ -1137,7 +1137,7 @@ public class Game : Singleton<Game>
 	public void MainMenuPlay()
 	{
         RestartGame();
-		Singleton<TransitionPanel>.Instance.Show(StartGame);
+		TransitionPanel.Instance.Show(StartGame);
 	}
 
     /// <summary>
@@ -1146,9 +1146,9 @@ public class Game : Singleton<Game>
     /// </summary>
     public void StartGame()
     {
-        Singleton<CharacterManager>.Instance.Played();
+        CharacterManager.Instance.Played();
 
-        Singleton<PanelManager>.Instance.GetPanel<PuzzlePanel>().Close();
+        PanelManager.Instance.GetPanel<PuzzlePanel>().Close();
 
         ShowGarage(false);
 
@@ -1211,7 +1211,7 @@ public class Game : Singleton<Game>
 
     public void PauseGame()
     {
-        Singleton<PanelManager>.Instance.GetPanel<InGameHUDPanel>().OnBackButtonPressed();
+        PanelManager.Instance.GetPanel<InGameHUDPanel>().OnBackButtonPressed();
     }
 
     /// <summary>

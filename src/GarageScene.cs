@@ -23,14 +23,14 @@ public class GarageScene : Singleton<GarageScene>
 
     public void SwitchCharacter()
     {
-        this.garagePlayerInstance.SetRig(Singleton<CharacterManager>.Instance.SelectedCharacter.Player);
-        SetGaragePlayerVisible(Singleton<CharacterManager>.Instance.SelectedCharacter.IsUnlocked || Singleton<CharacterManager>.Instance.SelectedCharacter.IAP);
+        this.garagePlayerInstance.SetRig(CharacterManager.Instance.SelectedCharacter.Player);
+        SetGaragePlayerVisible(CharacterManager.Instance.SelectedCharacter.IsUnlocked || CharacterManager.Instance.SelectedCharacter.IAP);
     }
 
     public void InitializeGame()
     {
         this.garagePlayerInstance = (GaragePlayer)ObjectPool.Spawn(this.garagePlayerInstance, this.garagePlayerInstance.transform.localPosition, base.transform);
-        this.garagePlayerInstance.SetRig(Singleton<CharacterManager>.Instance.SelectedCharacter.Player);
+        this.garagePlayerInstance.SetRig(CharacterManager.Instance.SelectedCharacter.Player);
     }
 
     public void SetGaragePlayerVisible(bool visible)

@@ -26,23 +26,23 @@ public class MainMenuDebug : MonoBehaviour
 
         if (GUI.Button(new Rect(15f, 192f, 75f, 50f), "Add\n100\nCoins"))
         {
-            Singleton<PlayerManager>.Instance.AddCoins(100);
+            PlayerManager.Instance.AddCoins(100);
         }
         if (GUI.Button(new Rect(15f, 288f, 75f, 50f), "Gacha"))
         {
-            Singleton<PanelManager>.Instance.ShowPanel<GachaPurchasePanel>();
+            PanelManager.Instance.ShowPanel<GachaPurchasePanel>();
         }
         if (GUI.Button(new Rect(15f, 864f, 75f, 50f), "Unlock\nAll\nCharacters"))
         {
-            Singleton<CharacterManager>.Instance.UnlockAllCharacters();
-            Singleton<PanelManager>.Instance.ShowPanel<GachaPurchasePanel>();
+            CharacterManager.Instance.UnlockAllCharacters();
+            PanelManager.Instance.ShowPanel<GachaPurchasePanel>();
         }
         if (GUI.Button(new Rect(3 * scaledWidth / 10, 96f, 75f, 50f), "Disable\nDebug\nMode"))
         {
             Game.DisableDebugMode();
         }
-        if (!Singleton<PlayerManager>.Instance.FlashyFashionista.IsUnlocked
-            && Singleton<PlayerManager>.Instance.FlashyFashionista.IAP
+        if (!PlayerManager.Instance.FlashyFashionista.IsUnlocked
+            && PlayerManager.Instance.FlashyFashionista.IAP
             && GUI.Button(new Rect(6 * scaledWidth / 10, 96f, 75f, 50f), "Purchase\nIAP"))
         {
             MKIAPManager.PurchaseItem("flashy_fashionista_iap");
@@ -51,15 +51,15 @@ public class MainMenuDebug : MonoBehaviour
 
         if (GUI.Button(new Rect(scaledWidth - 110f, 96f, 75f, 50f), "Level Up\nCurrent\nCharacter"))
         {
-            Singleton<PanelManager>.Instance.GetPanel<MainMenuPanel>().LevelUpSelectedCharacter();
+            PanelManager.Instance.GetPanel<MainMenuPanel>().LevelUpSelectedCharacter();
         }
         if (GUI.Button(new Rect(scaledWidth - 110f, 192f, 75f, 50f), "Reveal\n2\nCharacters"))
         {
-            Singleton<PanelManager>.Instance.GetPanel<MainMenuPanel>().RevealTwoCharacters();
+            PanelManager.Instance.GetPanel<MainMenuPanel>().RevealTwoCharacters();
         }
         if (GUI.Button(new Rect(scaledWidth - 110f, 288f, 75f, 50f), "WatchAd"))
         {
-            MKAdManager.ShowAd("FreeGift", null, error => Singleton<PanelManager>.Instance.GetPanel<MessagePanel>().Show(I2.Loc.ScriptLocalization.Ads.Unavailable));
+            MKAdManager.ShowAd("FreeGift", null, error => PanelManager.Instance.GetPanel<MessagePanel>().Show(I2.Loc.ScriptLocalization.Ads.Unavailable));
         }
         if (GUI.Button(new Rect(scaledWidth - 110f, 864f, 75f, 50f), "Reset\nProgress"))
         {

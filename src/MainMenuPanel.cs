@@ -63,12 +63,12 @@ public class MainMenuPanel : Panel, IPurchaseListener
     // Reveal animation variables//
     private static bool IsLevelUpSequence
     {
-        get { return Singleton<CharacterManager>.Instance.SelectedCharacter.Level > 1; }
+        get { return CharacterManager.Instance.SelectedCharacter.Level > 1; }
     }
 
     private static int LastLevel
     {
-        get { return Singleton<CharacterManager>.Instance.SelectedCharacter.Level - 1; }
+        get { return CharacterManager.Instance.SelectedCharacter.Level - 1; }
     }
 
     private static Sequence revealSequence;
@@ -79,17 +79,17 @@ public class MainMenuPanel : Panel, IPurchaseListener
 
     private void Start()
     {
-        coins.SetFormatString(Singleton<PlayerManager>.Instance.PlayerCoins);
+        coins.SetFormatString(PlayerManager.Instance.PlayerCoins);
         levelUpParticleEffect.SetActive(false);
     }
 
     protected override void OnShow()
     {
-        Singleton<SwipeManager>.Instance.OnSwipe.AddListener(Swipe);
+        SwipeManager.Instance.OnSwipe.AddListener(Swipe);
         puzzleMode = false;
 
-        CarChanged(Singleton<CharacterManager>.Instance.SelectedCharacter);
-        Singleton<GarageScene>.Instance.SetGaragePlayerVisible(Singleton<CharacterManager>.Instance.SelectedCharacter.IsUnlocked || Singleton<CharacterManager>.Instance.SelectedCharacter.IAP);
+        CarChanged(CharacterManager.Instance.SelectedCharacter);
+        GarageScene.Instance.SetGaragePlayerVisible(CharacterManager.Instance.SelectedCharacter.IsUnlocked || CharacterManager.Instance.SelectedCharacter.IAP);
 
         MKIAPManager.RegisterListener(this);
     }
@@ -109,9 +109,9 @@ public class MainMenuPanel : Panel, IPurchaseListener
 
     protected override void OnHide()
     {
-        if (Singleton<SwipeManager>.Instance != null)
+        if (SwipeManager.Instance != null)
         {
-            Singleton<SwipeManager>.Instance.OnSwipe.RemoveListener(Swipe);
+            SwipeManager.Instance.OnSwipe.RemoveListener(Swipe);
         }
 
         MKIAPManager.UnregisterListener(this);
@@ -125,13 +125,13 @@ public class MainMenuPanel : Panel, IPurchaseListener
     /// <summary> Settings Button listener. </summary>
     public void SettingsPressed()
     {
-        Singleton<PanelManager>.Instance.ShowPanel<SettingsPanel>();
+        PanelManager.Instance.ShowPanel<SettingsPanel>();
     }
 
     /// <summary> More Games Button listener. </summary>
     public void MoreGamesPressed()
     {
-        Singleton<PanelManager>.Instance.ShowPanel<MoreGamesPanel>();
+        PanelManager.Instance.ShowPanel<MoreGamesPanel>();
     }
 
     private void Swipe(Point swipeDirection)
@@ -151,8 +151,8 @@ public class MainMenuPanel : Panel, IPurchaseListener
 
     private void UpdateNavigationButtons()
     {
-        leftNavigation.Hidden = Singleton<CharacterManager>.Instance.SelectedIndex <= 0;
-        rightNavigation.Hidden = Singleton<CharacterManager>.Instance.SelectedIndex >= Singleton<CharacterManager>.Instance.Characters.Count - 1;
+        leftNavigation.Hidden = CharacterManager.Instance.SelectedIndex <= 0;
+        rightNavigation.Hidden = CharacterManager.Instance.SelectedIndex >= CharacterManager.Instance.Characters.Count - 1;
     }
 
     public void CarChanged(CharacterObject character)
@@ -212,11 +212,11 @@ public class MainMenuPanel : Panel, IPurchaseListener
 
     public void ChangeCharacter(int direction)
     {
-        int newIndex = Singleton<CharacterManager>.Instance.ChangeCharacter(direction);
+        int newIndex = CharacterManager.Instance.ChangeCharacter(direction);
 
         characterScrollController.ScrollToItem(newIndex);
-        Singleton<GarageScene>.Instance.AnimateCharacterSwap();
-        Singleton<PanelManager>.Instance.GetPanel<PuzzlePanel>().ScrollToItem(newIndex);
+        GarageScene.Instance.AnimateCharacterSwap();
+        PanelManager.Instance.GetPanel<PuzzlePanel>().ScrollToItem(newIndex);
     }
 
     private void SetActiveBoostText(CharacterObject character, bool displayLastLevel = false)
@@ -246,7 +246,7 @@ public class MainMenuPanel : Panel, IPurchaseListener
         carDetails = CarDetails.Garage;
         puzzleButton.SetActive(!garagePuzzleToggleButton.Interactable && !puzzleMode);
         garageButton.SetActive(garagePuzzleToggleButton.Interactable && puzzleMode);
-        Singleton<PanelManager>.Instance.ShowPanel<PuzzlePanel>();
+        PanelManager.Instance.ShowPanel<PuzzlePanel>();
     }
 
     private void HidePuzzle(bool close = true)
@@ -258,7 +258,7 @@ public class MainMenuPanel : Panel, IPurchaseListener
         carDetails = CarDetails.Puzzle;
         puzzleButton.SetActive(garagePuzzleToggleButton.Interactable);
         garageButton.SetActive(!garagePuzzleToggleButton.Interactable);
-        Singleton<PanelManager>.Instance.GetPanel<PuzzlePanel>().Close();
+        PanelManager.Instance.GetPanel<PuzzlePanel>().Close();
     }
 
     public void PuzzleButtonPressed()
@@ -270,7 +270,7 @@ public class MainMenuPanel : Panel, IPurchaseListener
     public void GarageButtonPressed()
     {
         SetPuzzleMode(false);
-        HidePuzzle(Singleton<CharacterManager>.Instance.SelectedCharacter.IsUnlocked);
+        HidePuzzle(CharacterManager.Instance.SelectedCharacter.IsUnlocked);
     }
 
     public void GaragePuzzleTogglePressed()
@@ -283,32 +283,32 @@ public class MainMenuPanel : Panel, IPurchaseListener
         else
         {
             SetPuzzleMode(false);
-            HidePuzzle(Singleton<CharacterManager>.Instance.SelectedCharacter.IsUnlocked);
+            HidePuzzle(CharacterManager.Instance.SelectedCharacter.IsUnlocked);
         }
     }
     
     public void ScrollToCharacter(CharacterObject character)
     {
-        Singleton<PanelManager>.Instance.GetPanel<MainMenuPanel>().Show();
+        PanelManager.Instance.GetPanel<MainMenuPanel>().Show();
 
         if (revealSequence == null || (!revealSequence.IsPlaying() && revealSequence.IsComplete()))
         {
             revealSequence = DOTween.Sequence();
 
-            Singleton<UIBlocker>.Instance.Enable(true);
+            UIBlocker.Instance.Enable(true);
 			isScrollingToCharacter = true;
 
             revealSequence.onComplete += () =>
             {
                 playButton.Hidden = false;
                 levelUpParticleEffect.SetActive(false);
-                Singleton<UIBlocker>.Instance.Enable(false);
+                UIBlocker.Instance.Enable(false);
                 revealSequence = null;
                 isScrollingToCharacter = false;
             };
         }
 
-        int index = Singleton<CharacterManager>.Instance.Characters.FindIndex(c => c == character);
+        int index = CharacterManager.Instance.Characters.FindIndex(c => c == character);
         if (index >= 0)
         {
             revealSequence.AppendCallback(PuzzleButtonPressed);
@@ -324,12 +324,12 @@ public class MainMenuPanel : Panel, IPurchaseListener
         //Manaully update characters regardless.
         characterUnlockSequence.AppendCallback(() =>
         {
-            Singleton<CharacterManager>.Instance.SelectedIndex = index;
-            Singleton<CharacterManager>.Instance.SwitchSelectedCharacter();
-            CarChanged(Singleton<CharacterManager>.Instance.SelectedCharacter);
-            SetActiveBoostText(Singleton<CharacterManager>.Instance.SelectedCharacter, true);
-            SetPassiveBoostText(Singleton<CharacterManager>.Instance.SelectedCharacter, true);
-            Singleton<GarageScene>.Instance.SetGaragePlayerVisible(IsLevelUpSequence);
+            CharacterManager.Instance.SelectedIndex = index;
+            CharacterManager.Instance.SwitchSelectedCharacter();
+            CarChanged(CharacterManager.Instance.SelectedCharacter);
+            SetActiveBoostText(CharacterManager.Instance.SelectedCharacter, true);
+            SetPassiveBoostText(CharacterManager.Instance.SelectedCharacter, true);
+            GarageScene.Instance.SetGaragePlayerVisible(IsLevelUpSequence);
             activeBoostImage.gameObject.SetActive(IsLevelUpSequence);
             passiveBoostImage.gameObject.SetActive(IsLevelUpSequence);
             starRating.SetStarRating(LastLevel);
@@ -345,7 +345,7 @@ public class MainMenuPanel : Panel, IPurchaseListener
             characterScrollController.ScrollToItem(index, () =>
             {
             });
-            Singleton<PanelManager>.Instance.GetPanel<PuzzlePanel>().ScrollToItem(index,
+            PanelManager.Instance.GetPanel<PuzzlePanel>().ScrollToItem(index,
             () =>
             {
             });
@@ -355,7 +355,7 @@ public class MainMenuPanel : Panel, IPurchaseListener
 
         characterUnlockSequence.AppendCallback(() =>
         {
-            var currentPuzzleboard = Singleton<PanelManager>.Instance.GetPanel<PuzzlePanel>().GetPuzzleBoard(index);
+            var currentPuzzleboard = PanelManager.Instance.GetPanel<PuzzlePanel>().GetPuzzleBoard(index);
             StartCoroutine(PlayUnlockSoundIE());
             characterUnlockSequence.Append(currentPuzzleboard.DOShakePosition(1.2f, new Vector3(15, 15, 0), 20, 120, false, false).SetEase(Ease.InCubic).OnComplete(PlayLevelUpEffect));
             characterUnlockSequence.Join(currentPuzzleboard.GetComponent<PuzzleBoard>().glowImage.DOFade(1f, 1.2f).OnComplete(() => currentPuzzleboard.GetComponent<PuzzleBoard>().glowImage.DOFade(0f, 0f)));
@@ -367,18 +367,18 @@ public class MainMenuPanel : Panel, IPurchaseListener
         {
             GarageButtonPressed();
 
-            Singleton<GarageScene>.Instance.SetGaragePlayerVisible(true);
-            Singleton<GarageScene>.Instance.SwitchCharacter();
-            Singleton<GarageScene>.Instance.AnimateCharacterLevelUp(!IsLevelUpSequence);
+            GarageScene.Instance.SetGaragePlayerVisible(true);
+            GarageScene.Instance.SwitchCharacter();
+            GarageScene.Instance.AnimateCharacterLevelUp(!IsLevelUpSequence);
             characterScrollController.RevealSelected();
-            Singleton<CharacterManager>.Instance.SelectedCharacter.LevelChanged();
-            CarChanged(Singleton<CharacterManager>.Instance.SelectedCharacter);
+            CharacterManager.Instance.SelectedCharacter.LevelChanged();
+            CarChanged(CharacterManager.Instance.SelectedCharacter);
             MKAudioManager.Play("CharacterUnlock", "Sounds");
         });
 
         characterUnlockSequence.AppendInterval(1f);
 
-        characterUnlockSequence.AppendCallback(() => starRating.SetStarRating(Singleton<CharacterManager>.Instance.SelectedCharacter.Level));
+        characterUnlockSequence.AppendCallback(() => starRating.SetStarRating(CharacterManager.Instance.SelectedCharacter.Level));
 
         characterUnlockSequence.AppendInterval(0.4f);
         characterUnlockSequence.AppendCallback(() =>
@@ -389,7 +389,7 @@ public class MainMenuPanel : Panel, IPurchaseListener
             }
             else
             {
-                SetActiveBoostText(Singleton<CharacterManager>.Instance.SelectedCharacter);
+                SetActiveBoostText(CharacterManager.Instance.SelectedCharacter);
             }
         });
 
@@ -403,7 +403,7 @@ public class MainMenuPanel : Panel, IPurchaseListener
             }
             else
             {
-                SetPassiveBoostText(Singleton<CharacterManager>.Instance.SelectedCharacter);
+                SetPassiveBoostText(CharacterManager.Instance.SelectedCharacter);
             }
         });
 
@@ -436,7 +436,7 @@ public class MainMenuPanel : Panel, IPurchaseListener
 
     public void BoostInfoButtonPressed()
     {
-        Singleton<PanelManager>.Instance.ShowPanel<PowerUpPanel>();
+        PanelManager.Instance.ShowPanel<PowerUpPanel>();
     }
 
     #endregion
@@ -445,13 +445,13 @@ public class MainMenuPanel : Panel, IPurchaseListener
 
     public void PlayPressed()
     {
-        if (!Singleton<CharacterManager>.Instance.SelectedCharacter.IsUnlocked && Singleton<CharacterManager>.Instance.SelectedCharacter.IAP)
+        if (!CharacterManager.Instance.SelectedCharacter.IsUnlocked && CharacterManager.Instance.SelectedCharacter.IAP)
         {
             MKIAPManager.PurchaseItem("flashy_fashionista_iap", OnPurchaseSuccessFlashyFashionista);
         }
-        else if (Singleton<CharacterManager>.Instance.SelectedCharacter.IsUnlocked || Game.DebugMode)
+        else if (CharacterManager.Instance.SelectedCharacter.IsUnlocked || Game.DebugMode)
         {
-			Singleton<Game>.Instance.MainMenuPlay();
+			Game.Instance.MainMenuPlay();
 			Close();
         }
     }
@@ -459,8 +459,8 @@ public class MainMenuPanel : Panel, IPurchaseListener
     private void OnPurchaseSuccessFlashyFashionista(string iapName)
     {
         PuzzleButtonPressed();
-        ScrollToCharacter(Singleton<PlayerManager>.Instance.FlashyFashionista);
-        Singleton<CoinStorm>.Instance.RunCoinStorm(1000, iapCoinStormOrigin, iapCoinStormDestination);
+        ScrollToCharacter(PlayerManager.Instance.FlashyFashionista);
+        CoinStorm.Instance.RunCoinStorm(1000, iapCoinStormOrigin, iapCoinStormDestination);
     }
 
     #endregion
@@ -474,8 +474,8 @@ public class MainMenuPanel : Panel, IPurchaseListener
             return;
         }
         PuzzleButtonPressed();
-        Singleton<CharacterManager>.Instance.SelectedCharacter.LevelUp();
-        ScrollToCharacter(Singleton<CharacterManager>.Instance.SelectedCharacter);
+        CharacterManager.Instance.SelectedCharacter.LevelUp();
+        ScrollToCharacter(CharacterManager.Instance.SelectedCharacter);
     }
 
     public void RevealTwoCharacters()
@@ -485,15 +485,15 @@ public class MainMenuPanel : Panel, IPurchaseListener
             return;
         }
         PuzzleButtonPressed();
-        Singleton<CharacterManager>.Instance.Characters[5].LevelUp();
-        ScrollToCharacter(Singleton<CharacterManager>.Instance.Characters[5]);
-        Singleton<CharacterManager>.Instance.Characters[3].LevelUp();
-        ScrollToCharacter(Singleton<CharacterManager>.Instance.Characters[3]);
+        CharacterManager.Instance.Characters[5].LevelUp();
+        ScrollToCharacter(CharacterManager.Instance.Characters[5]);
+        CharacterManager.Instance.Characters[3].LevelUp();
+        ScrollToCharacter(CharacterManager.Instance.Characters[3]);
     }
 
     public override void OnBackButtonPressed()
     {
-        Singleton<PanelManager>.Instance.GetPanel<MessagePanel>().Show("Are you sure you want to quit?", Quit, MessagePanel.MessageType.YesNo);
+        PanelManager.Instance.GetPanel<MessagePanel>().Show("Are you sure you want to quit?", Quit, MessagePanel.MessageType.YesNo);
     }
 
     private void Quit()

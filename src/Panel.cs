@@ -23,7 +23,7 @@ public class Panel : MonoBehaviour {
 
 	public void Show() {
 		gameObject.SetActive(true);
-		Singleton<PanelManager>.Instance.AddActivePanel(this);
+		PanelManager.Instance.AddActivePanel(this);
 		if (isBeingPresented) {
 			return;
 		}
@@ -37,7 +37,7 @@ public class Panel : MonoBehaviour {
 
 	public void Hide(bool closing) {
 		if (closing) {
-			Singleton<PanelManager>.Instance.RemoveActivePanel(this);
+			PanelManager.Instance.RemoveActivePanel(this);
 		}
 		if (isBeingPresented) {
 			isBeingPresented = false;
@@ -62,7 +62,7 @@ public class Panel : MonoBehaviour {
 		}
 		isHiding = false;
 		gameObject.SetActive(panelShowType == PanelShowType.EnabledButHidden);
-		Singleton<PanelManager>.Instance.PanelDidHide(this);
+		PanelManager.Instance.PanelDidHide(this);
 	}
 
 	public void Close() {
@@ -70,7 +70,7 @@ public class Panel : MonoBehaviour {
 	}
 
 	public void ForceHide() {
-		Singleton<PanelManager>.Instance.RemoveActivePanel(this);
+		PanelManager.Instance.RemoveActivePanel(this);
 		isHiding = false;
 		if (isBeingPresented) {
 			isBeingPresented = false;

@@ -7,7 +7,7 @@ public class PausePanel : Panel
 	public void EndGamePressed () 
 	{
 		Close();
-		Singleton<Game>.Instance.RestartGame();
+		Game.Instance.RestartGame();
 	}
 	
 	public override void OnBackButtonPressed() 

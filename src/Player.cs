@@ -45,14 +45,14 @@ public class Player : Vehicle
 
     void Start()
     {
-        Singleton<SwipeManager>.Instance.OnSwipe.AddListener(OnSwipe);
+        SwipeManager.Instance.OnSwipe.AddListener(OnSwipe);
     }
 
     void OnDestroy()
     {
-        if (Singleton<SwipeManager>.Instance != null)
+        if (SwipeManager.Instance != null)
         {
-            Singleton<SwipeManager>.Instance.OnSwipe.RemoveListener(OnSwipe);
+            SwipeManager.Instance.OnSwipe.RemoveListener(OnSwipe);
         }
     }
 
@@ -112,14 +112,14 @@ public class Player : Vehicle
                 game.ScorePoints(bigPelletPoints * multiplier);
                 break;
             case Tag.Coin:
-                Singleton<PlayerManager>.Instance.AddCoins(1);
+                PlayerManager.Instance.AddCoins(1);
                 break;
             case Tag.BigCoin:
-                Singleton<PlayerManager>.Instance.AddCoins(bigCoinAmount);
+                PlayerManager.Instance.AddCoins(bigCoinAmount);
                 break;
             case Tag.PowerPellet:
                 SetActiveBoostTime();
-                Singleton<CharacterManager>.Instance.ActiveBoostPowerup.Timer.StartCounting();
+                CharacterManager.Instance.ActiveBoostPowerup.Timer.StartCounting();
                 break;
         }
 
@@ -165,7 +165,7 @@ public class Player : Vehicle
 
     bool IsBoosting(BoostType type)
     {
-        CharacterManager characters = Singleton<CharacterManager>.Instance;
+        CharacterManager characters = CharacterManager.Instance;
         return characters.ActiveBoostPowerup != null && characters.ActiveBoostPowerup.Timer.Counting && characters.SelectedCharacter.ActiveBoost.Type == type;
     }
 
@@ -185,7 +185,7 @@ public class Player : Vehicle
     /// </summary>
     public void SetActiveBoostTime()
     {
-        CharacterManager characters = Singleton<CharacterManager>.Instance;
+        CharacterManager characters = CharacterManager.Instance;
 
         if (characters.ActiveBoostPowerup == null) return;
 

@@ -19,7 +19,7 @@ public class PlayerManager : Singleton<PlayerManager>, IPurchaseListener
     /// <summary>
     /// The car sold in the store, the one marked IAP; owning it doubles rewards.
     /// </summary>
-    public CharacterObject FlashyFashionista { get { return Singleton<CharacterManager>.Instance.Characters.First(c => c.IAP); } }
+    public CharacterObject FlashyFashionista { get { return CharacterManager.Instance.Characters.First(c => c.IAP); } }
     public bool HasDoubler { get { return FlashyFashionista.IsUnlocked; } }
 
     protected override void Initialize()

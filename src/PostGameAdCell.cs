@@ -84,7 +84,7 @@ public class PostGameAdCell : PostGameCell
 
         int coinAmount = baseRewardAmount + CoinDoublerBonus;
 
-        Singleton<PlayerManager>.Instance.AddCoins(coinAmount);
+        PlayerManager.Instance.AddCoins(coinAmount);
 
         // Set reward text
         rewardText.text = "You got " + coinAmount + " <sprite name=\"Coin\">";
@@ -93,13 +93,13 @@ public class PostGameAdCell : PostGameCell
         gamesUntilNextAd.Value = Random.Range(1, 4);
 
         // Run coin storm and callback
-        Singleton<CoinStorm>.Instance.RunCoinStorm(coinAmount, watchButton.GetComponent<RectTransform>(), coinStormTarget, ClaimCoinStormComplete);
+        CoinStorm.Instance.RunCoinStorm(coinAmount, watchButton.GetComponent<RectTransform>(), coinStormTarget, ClaimCoinStormComplete);
     }
 
     public void OnAdFailed(string error)
     {
         // Error with video show message and continue as normal
-        Singleton<PanelManager>.Instance.GetPanel<MessagePanel>().Show(
+        PanelManager.Instance.GetPanel<MessagePanel>().Show(
             I2.Loc.ScriptLocalization.Ads.Unavailable,
             null,
             MessagePanel.MessageType.OK);

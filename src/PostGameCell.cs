@@ -25,7 +25,7 @@ public abstract class PostGameCell : MonoBehaviour
     {
         get
         {
-            return Singleton<PlayerManager>.Instance.HasDoubler ? coinDoublerBonus : 0;
+            return PlayerManager.Instance.HasDoubler ? coinDoublerBonus : 0;
         }
     }
 

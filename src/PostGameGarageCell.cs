@@ -16,7 +16,7 @@ public class PostGameGarageCell : PostGameCell
 
     protected override void Init()
     {
-        Singleton<PlayerManager>.Instance.PlayerCoins.AddObserver(CoinAmountChanged);
+        PlayerManager.Instance.PlayerCoins.AddObserver(CoinAmountChanged);
     }
 
     private void CoinAmountChanged()
@@ -42,14 +42,14 @@ public class PostGameGarageCell : PostGameCell
 
     private void CalculateGarageStatus(bool firstCheck = false)
     {
-        if (Singleton<PlayerManager>.Instance.PlayerCoins >= 100)
+        if (PlayerManager.Instance.PlayerCoins >= 100)
         {
             SelectContentGroup((int)GroupNames.Ready, firstCheck);
             garageButton.Pulsing = true;
         }
         else
         {
-            coinsRequiredText.text = (100 - Singleton<PlayerManager>.Instance.PlayerCoins) + " to go! <sprite name=\"Coin\">";
+            coinsRequiredText.text = (100 - PlayerManager.Instance.PlayerCoins) + " to go! <sprite name=\"Coin\">";
 
             SelectContentGroup((int)GroupNames.NeedCoins, firstCheck);
         }
@@ -57,11 +57,11 @@ public class PostGameGarageCell : PostGameCell
 
     public void GarageButtonPressed()
     {
-        Singleton<FTUManager>.Instance.FTUTriggerOccured(FTUManager.FTUTriggers.GarageButtonPressed);
+        FTUManager.Instance.FTUTriggerOccured(FTUManager.FTUTriggers.GarageButtonPressed);
 
-        Singleton<Game>.Instance.RestartGame();
+        Game.Instance.RestartGame();
 
-        Singleton<PanelManager>.Instance.ShowPanel<GachaPurchasePanel>();
+        PanelManager.Instance.ShowPanel<GachaPurchasePanel>();
     }
 
     public void ForceHighlightGarageButton(bool highlight)

@@ -67,8 +67,8 @@ public class PostGameGiftCell : PostGameCell
             forcedGiftAmount = -1;
         }
 
-        Singleton<PlayerManager>.Instance.AddCoins(coinAmount);
-        Singleton<CoinStorm>.Instance.RunCoinStorm(coinAmount, claimButton.GetComponent<RectTransform>(), coinStormTarget, ClaimCoinStormComplete);
+        PlayerManager.Instance.AddCoins(coinAmount);
+        CoinStorm.Instance.RunCoinStorm(coinAmount, claimButton.GetComponent<RectTransform>(), coinStormTarget, ClaimCoinStormComplete);
 
         // Set reward text
         rewardText.text = "You got " + coinAmount + " <sprite name=\"Coin\">";
@@ -83,7 +83,7 @@ public class PostGameGiftCell : PostGameCell
         // Set local notification
         MKNotificationManager.ScheduleNotification(new MKNotification("Beep Beep! A new gift is ready for you!", NotificationID.FreeGift, timeBeforeNextGift));
 
-        Singleton<FTUManager>.Instance.FTUTriggerOccured(FTUManager.FTUTriggers.ClaimGift);
+        FTUManager.Instance.FTUTriggerOccured(FTUManager.FTUTriggers.ClaimGift);
     }
 
     private void ClaimCoinStormComplete()

@@ -26,7 +26,7 @@ public class PostGameIAPCell : PostGameCell
 
     public override bool ShouldHideCompletely()
     {
-        if (Singleton<PlayerManager>.Instance.HasDoubler)
+        if (PlayerManager.Instance.HasDoubler)
         {
             return true;
         }
@@ -57,16 +57,16 @@ public class PostGameIAPCell : PostGameCell
     public void IAPButtonPressed()
     {
         // Hide post game panel
-        Singleton<PanelManager>.Instance.GetPanel<PostGamePanel>().ForceHide();
+        PanelManager.Instance.GetPanel<PostGamePanel>().ForceHide();
 
         // Restart game
-        Singleton<Game>.Instance.RestartGame();
+        Game.Instance.RestartGame();
 
         // Set purchase character
-        Singleton<CharacterManager>.Instance.SelectedIndex = Singleton<CharacterManager>.Instance.Characters.IndexOf(Singleton<PlayerManager>.Instance.FlashyFashionista);
+        CharacterManager.Instance.SelectedIndex = CharacterManager.Instance.Characters.IndexOf(PlayerManager.Instance.FlashyFashionista);
 
         // Update main menu
-        Singleton<PanelManager>.Instance.GetPanel<MainMenuPanel>().ChangeCharacter(0);
+        PanelManager.Instance.GetPanel<MainMenuPanel>().ChangeCharacter(0);
 
         // Restart game after slide
         CoroutineHelper.Instance.StartCoroutine(DelayPurchase());
@@ -74,7 +74,7 @@ public class PostGameIAPCell : PostGameCell
 
     private IEnumerator DelayPurchase()
     {
-        MainMenuPanel panel = Singleton<PanelManager>.Instance.GetPanel<MainMenuPanel>();
+        MainMenuPanel panel = PanelManager.Instance.GetPanel<MainMenuPanel>();
 
         while (!panel.gameObject.activeSelf)
         {

@@ -18,10 +18,10 @@ public class PostGamePanel : Panel
 
     private void OnEnable()
     {
-        if (Singleton<Game>.Instance.Score != null)
+        if (Game.Instance.Score != null)
         {
-            scoreText.text = Singleton<Game>.Instance.Score.ToString();
-            bestScoreText.text = "BEST " + Singleton<PlayerManager>.Instance.HighScore;
+            scoreText.text = Game.Instance.Score.ToString();
+            bestScoreText.text = "BEST " + PlayerManager.Instance.HighScore;
         }
 
         scoreRowAnimator.SetInteger("BarIndex", 0);
@@ -69,7 +69,7 @@ public class PostGamePanel : Panel
     public void PlayButtonPressed()
     {
         Close();
-        Singleton<Game>.Instance.RestartAndPlay();
+        Game.Instance.RestartAndPlay();
     }
 
     public void ConfigureForFreeCoins()

@@ -16,7 +16,7 @@ public class PowerUpPanel : Panel {
 	[SerializeField] private TextMeshProUGUI passiveBoostValue;
 
 	protected override void OnShow() {
-		CharacterObject character = Singleton<CharacterManager>.Instance.SelectedCharacter;
+		CharacterObject character = CharacterManager.Instance.SelectedCharacter;
 		int level = (int)character.Level;
 		activeBoostImage.sprite = character.ActiveBoost.UISprite;
 		activeBoostName.text = character.ActiveBoost.BoostName;

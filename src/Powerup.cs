@@ -39,7 +39,7 @@ public class Powerup : MonoBehaviour
             Apply(false);
         }
 
-        Singleton<PanelManager>.Instance.GetPanel<InGameHUDPanel>().PowerupTimerActivate(this);
+        PanelManager.Instance.GetPanel<InGameHUDPanel>().PowerupTimerActivate(this);
     }
 
     /// <summary>
@@ -48,7 +48,7 @@ public class Powerup : MonoBehaviour
     /// </summary>
     void Apply(bool on)
     {
-        BoostType type = Singleton<CharacterManager>.Instance.SelectedCharacter.ActiveBoost.Type;
+        BoostType type = CharacterManager.Instance.SelectedCharacter.ActiveBoost.Type;
 
         foreach (Enemy enemy in Game.Instance.Enemies)
         {

@@ -19,7 +19,7 @@ public class PowerupTimer : MonoBehaviour
         if (powerup.Timer.Counting)
         {
             activePowerup = powerup;
-            activeBoost = Singleton<CharacterManager>.Instance.SelectedCharacter.ActiveBoost;
+            activeBoost = CharacterManager.Instance.SelectedCharacter.ActiveBoost;
             powerupName.text = activeBoost.BoostName;
         }
     }

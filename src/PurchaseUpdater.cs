@@ -41,7 +41,7 @@ public class PurchaseUpdater : MonoBehaviour, IPurchaseEventsListener
                 break;
         }
 
-        Singleton<PanelManager>.Instance.GetPanel<MessagePanel>().Show(
+        PanelManager.Instance.GetPanel<MessagePanel>().Show(
             errorMessage,
             null,
             MessagePanel.MessageType.OK);
@@ -49,7 +49,7 @@ public class PurchaseUpdater : MonoBehaviour, IPurchaseEventsListener
 
     public void OnPurchaseStart(string itemName)
     {
-        Singleton<PanelManager>.Instance.GetPanel<MessagePanel>().Show(I2.Loc.ScriptLocalization.IAP.ProcessingPurchase, null, MessagePanel.MessageType.Spinner);
+        PanelManager.Instance.GetPanel<MessagePanel>().Show(I2.Loc.ScriptLocalization.IAP.ProcessingPurchase, null, MessagePanel.MessageType.Spinner);
     }
 
     public void OnPurchaseSuccess(string itemName)
@@ -67,13 +67,13 @@ public class PurchaseUpdater : MonoBehaviour, IPurchaseEventsListener
 
         if (!MKIAPManager.RestoringPurchases)
         {
-            Singleton<PanelManager>.Instance.GetPanel<MessagePanel>().Close();
+            PanelManager.Instance.GetPanel<MessagePanel>().Close();
         }
     }
 
     public void OnRestoreStart()
     {
-        Singleton<PanelManager>.Instance.GetPanel<MessagePanel>().Show(I2.Loc.ScriptLocalization.IAP.RestoringPurchases, null, MessagePanel.MessageType.Spinner);
+        PanelManager.Instance.GetPanel<MessagePanel>().Show(I2.Loc.ScriptLocalization.IAP.RestoringPurchases, null, MessagePanel.MessageType.Spinner);
     }
 
     public void OnPurchasesRestored(bool success, int restoreCount)
@@ -95,7 +95,7 @@ public class PurchaseUpdater : MonoBehaviour, IPurchaseEventsListener
             message = I2.Loc.ScriptLocalization.IAP.RestorePurchasesError;
         }
 
-        Singleton<PanelManager>.Instance.GetPanel<MessagePanel>().Show(message, null, MessagePanel.MessageType.OK);
+        PanelManager.Instance.GetPanel<MessagePanel>().Show(message, null, MessagePanel.MessageType.OK);
     }
 
     public void OnPurchasesInitialized()

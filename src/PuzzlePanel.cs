@@ -12,7 +12,7 @@ public class PuzzlePanel : Panel {
 	private PuzzleScrollController puzzleScrollController;
 
 	protected override void OnShow() {
-		StartCoroutine(SnapToSelected(Singleton<CharacterManager>.Instance.SelectedIndex));
+		StartCoroutine(SnapToSelected(CharacterManager.Instance.SelectedIndex));
 	}
 
 	// Snaps now, and again at frame end once the layout has placed any boards made for new cars.
@@ -36,6 +36,6 @@ public class PuzzlePanel : Panel {
 
 	// The boards belong to the main menu, so the back key is the main menu's.
 	public override void OnBackButtonPressed() {
-		Singleton<PanelManager>.Instance.GetPanel<MainMenuPanel>().OnBackButtonPressed();
+		PanelManager.Instance.GetPanel<MainMenuPanel>().OnBackButtonPressed();
 	}
 }

@@ -20,12 +20,12 @@ public class PuzzleScrollController : ScrollController {
 	}
 
 	protected override void PopulateItems() {
-		for (int i = 0; i < Singleton<CharacterManager>.Instance.Characters.Count; i++) {
+		for (int i = 0; i < CharacterManager.Instance.Characters.Count; i++) {
 			if (i >= content.transform.childCount) {
 				GameObject item = Instantiate(puzzleContent, content.transform);
 				puzzleBoards.Add(item.transform.GetChild(0).GetComponent<PuzzleBoard>());
 			}
-			InitializeItem(i, Singleton<CharacterManager>.Instance.Characters[i]);
+			InitializeItem(i, CharacterManager.Instance.Characters[i]);
 		}
 	}
 
@@ -40,7 +40,7 @@ public class PuzzleScrollController : ScrollController {
 	}
 
 	private void ShowAsCompleted(int index) {
-		puzzleBoards[index].ShowAsCompleted(Singleton<CharacterManager>.Instance.Characters[index]);
+		puzzleBoards[index].ShowAsCompleted(CharacterManager.Instance.Characters[index]);
 	}
 
 	public override void ScrollToItem(int position, TweenCallback onComplete = null) {

@@ -52,7 +52,7 @@ public class ScrollController : MonoBehaviour {
 	}
 
 	protected virtual bool IsPopulated() {
-		return (content.transform.childCount == Singleton<CharacterManager>.Instance.Characters.Count);
+		return (content.transform.childCount == CharacterManager.Instance.Characters.Count);
 	}
 
 	protected virtual void PopulateItems() {

@@ -31,7 +31,7 @@ public class SegmentTracker : MonoBehaviour
         markerTexture.SetPixel(0, 0, new Color(0, 0, 0, 0.4f));
         markerTexture.Apply();
 
-        Singleton<Game>.Instance.OnGameReset.AddListener(OnGameReset);
+        Game.Instance.OnGameReset.AddListener(OnGameReset);
     }
 
     private void OnGameReset()
@@ -91,7 +91,7 @@ public class SegmentTracker : MonoBehaviour
             enabled = false;
             return;
         }
-        if (!Singleton<Game>.Instance.IsInGame)
+        if (!Game.Instance.IsInGame)
         {
             return;
         }

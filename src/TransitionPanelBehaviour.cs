@@ -5,12 +5,12 @@ public class TransitionPanelBehaviour : StateMachineBehaviour {
 	// OnStateEnter is called when a transition starts and the state machine starts to evaluate this state
 	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 		base.OnStateEnter(animator, stateInfo, layerIndex);
-		Singleton<TransitionPanel>.Instance.DoorsClosedInAnim();
+		TransitionPanel.Instance.DoorsClosedInAnim();
 	}
 
 	// OnStateExit is called when a transition ends and the state machine finishes evaluating this state
 	override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 		base.OnStateExit(animator, stateInfo, layerIndex);
-		Singleton<TransitionPanel>.Instance.TransitionCompleteInAnim();
+		TransitionPanel.Instance.TransitionCompleteInAnim();
 	}
 }
