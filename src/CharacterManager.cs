@@ -77,7 +77,7 @@ public class CharacterManager : Singleton<CharacterManager> {
   }
 
   void OnPlayerDie() {
-    int characterLevel = (int) SelectedCharacter.Level;
+    int characterLevel = SelectedCharacter.Level;
     float passiveBoostAmount = SelectedCharacter.PassiveBoost.CalculateBoostValue(characterLevel);
     BoostType passiveBoostType = selectedCharacter.PassiveBoost.Type;
 
@@ -85,8 +85,8 @@ public class CharacterManager : Singleton<CharacterManager> {
       case BoostType.Score:
         // only activate pickup if player has lost due to no lives left.
         // there can be occasions where the player die event is sent but we don't want the passive to be added.
-        if (!Game.Instance.IsPlaying && (int)Game.Instance.Score > 0) {
-          Game.Instance.ScorePoints(Mathf.RoundToInt((int)Game.Instance.Score * passiveBoostAmount));
+        if (!Game.Instance.IsPlaying && Game.Instance.Score > 0) {
+          Game.Instance.ScorePoints(Mathf.RoundToInt(Game.Instance.Score * passiveBoostAmount));
         }
         break;
     }

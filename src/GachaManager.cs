@@ -142,7 +142,7 @@ public class GachaManager : Singleton<GachaManager>
     ///- Characters with lower level (1)
     private float LowerThanMaxLevel(CharacterObject character)
     {
-        return 1 - (int)character.Level / 7.0f;
+        return 1 - character.Level / 7.0f;
     }
 
     ///- Puzzle completeness where more complete value is higher (2)
@@ -176,7 +176,7 @@ public class GachaManager : Singleton<GachaManager>
     ///- First four pieces have increased weight, until 2 characters completed (6)
     private float FirstUnlockFudge(CharacterObject character)
     {
-        if (character.PiecesRequired <= 4 && (int)character.Level <= 0
+        if (character.PiecesRequired <= 4 && character.Level <= 0
             && CharacterManager.Instance.Characters.Sum((c) => c.IAP ? 0 : (int)c.Level) < 3)
         {
             return 1;

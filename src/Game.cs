@@ -1126,7 +1126,7 @@ public class Game : Singleton<Game>
         var character = CharacterManager.Instance.SelectedCharacter;
         if (character.PassiveBoost.Type == type)
         {
-            return character.PassiveBoost.CalculateBoostValue((int)character.Level);
+            return character.PassiveBoost.CalculateBoostValue(character.Level);
         }
         return 0;
     }
