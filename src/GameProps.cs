@@ -12,7 +12,7 @@ public class GameProps : MonoBehaviour
     {
         this.grid = Game.Instance.Grid;
         PropMaskAsset[] masks = Resources.LoadAll<PropMaskAsset>("PropMasks/");
-        Array.Sort<PropMaskAsset>(masks);
+        Array.Sort(masks);
         this.propBins = (from p in masks
             select new PropAndWeight
             {
@@ -33,7 +33,7 @@ public class GameProps : MonoBehaviour
             size = g.Key.size,
             @group = g.Key.@group,
             props = (from p in g
-                select p.prop).ToArray<PropWeight>(),
+                select p.prop).ToArray(),
             chance = this.BinChance(from p in g
                 select p.prop.weight)
         }).ToArray();
@@ -64,7 +64,7 @@ public class GameProps : MonoBehaviour
 				{
 					bool blocked = false;
 
-					foreach (var cell in Grid.rectangleEnumerator2.Initialize(origin, origin + bin.size))
+					foreach (var cell in Grid.innerRectangleEnumerator.Initialize(origin, origin + bin.size))
 					{
 						if (grid[cell].isProp)
 						{
@@ -78,14 +78,14 @@ public class GameProps : MonoBehaviour
 						continue;
 					}
 
-					foreach (var cell in Grid.rectangleEnumerator2)
+					foreach (var cell in Grid.innerRectangleEnumerator)
 					{
 						grid[cell].isProp = true;
 					}
 
 					GridCell gridCell = grid[origin];
 
-					gridCell.prop = MKExtensions.WeightedRandom(bin.props, (PropWeight p) => p.weight).prop;
+					gridCell.prop = bin.props.WeightedRandom(p => p.weight).prop;
 					gridCell.propPosition = 0.5f * (Vector3)(bin.size - Point.one);
 				}
 			}

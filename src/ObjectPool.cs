@@ -19,7 +19,7 @@ public static class ObjectPool {
 			item = pool.Pop();
 			item.transform.SetParent(parent, false);
 		} else {
-			item = Object.Instantiate(prefab, parent, false) as Poolable;
+			item = Object.Instantiate(prefab, parent, false);
 			item.Prefab = prefab;
 		}
 
@@ -119,7 +119,7 @@ public static class ObjectPool {
 			if (prewarm.Prefab != null) continue;
 			var pool = GetPool(prewarm);
 			for (int i = prewarm.PrewarmAmount - pool.Count; i > 0; i--) {
-				Poolable item = Object.Instantiate(prewarm, null, false) as Poolable;
+				Poolable item = Object.Instantiate(prewarm, null, false);
 				item.Prefab = prewarm;
 				pool.Push(item);
 				item.gameObject.SetActive(false);
