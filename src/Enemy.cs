@@ -195,9 +195,9 @@ public class Enemy : Vehicle {
       if(back != 2)
         priority[index] = back;
     } else {
-      int foward = Point.NormalizeRotationIndex(4 - direction.DirectionIndex);
-      if(foward != 2)
-        priority[index] = foward;
+      int forward = Point.NormalizeRotationIndex(4 - direction.DirectionIndex);
+      if(forward != 2)
+        priority[index] = forward;
     }
   }
 
@@ -223,8 +223,8 @@ public class Enemy : Vehicle {
 
   protected override int CurrentLayer { get { return isDead ? FlashingLayer : base.CurrentLayer; } }
 
-  public void StartDancing(bool counting)
+  public void StartDancing(bool dancing)
   {
-    animator.SetBool("IsDancing", counting);
+    animator.SetBool("IsDancing", dancing);
   }
 }

@@ -97,7 +97,7 @@ public class Grid
 
     private static RowEnumerator rowEnumerator = new RowEnumerator();
     private static LineEnumerator lineEnumerator = new LineEnumerator();
-    public static RectangleEnumerator rectangleEnumerator = new RectangleEnumerator(), rectangleEnumerator2 = new RectangleEnumerator();
+    public static RectangleEnumerator rectangleEnumerator = new RectangleEnumerator(), innerRectangleEnumerator = new RectangleEnumerator();
 
     public abstract class PointEnumerator : System.Collections.Generic.IEnumerable<Point>, System.Collections.Generic.IEnumerator<Point>
     {

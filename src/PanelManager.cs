@@ -90,11 +90,11 @@ public class PanelManager : Singleton<PanelManager> {
 		if (panel.panelShowType == Panel.PanelShowType.LeaveOut) {
 			return false;
 		}
-		bool diditAdd = true;
+		bool didAdd = true;
 		// A panel already in the list moves to the top instead of being added twice, and the
 		// method then returns false.
 		if (activePanels.Contains(panel)) {
-			diditAdd = false;
+			didAdd = false;
 			activePanels.Remove(panel);
 		}
 		// hide current standard panel	
@@ -108,7 +108,7 @@ public class PanelManager : Singleton<PanelManager> {
 		}
 		activePanels.Add(panel);
 		UpdateTimeScale();
-		return diditAdd;
+		return didAdd;
 	}
 	
 	void UpdateTimeScale() {

@@ -58,9 +58,9 @@ public class NicerOutline : BaseMeshEffect
 
 	protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
 	{
-		var neededCpacity = verts.Count * 2;
-		if (verts.Capacity < neededCpacity)
-			verts.Capacity = neededCpacity;
+		var neededCapacity = verts.Count * 2;
+		if (verts.Capacity < neededCapacity)
+			verts.Capacity = neededCapacity;
 
 		for (int i = start; i < end; ++i)
 		{
@@ -84,9 +84,9 @@ public class NicerOutline : BaseMeshEffect
 	protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
 	{
 		// Reserve adequate space for the vertices that we may append
-		var neededCpacity = verts.Count * 2;
-		if (verts.Capacity < neededCpacity)
-			verts.Capacity = neededCpacity;
+		var neededCapacity = verts.Count * 2;
+		if (verts.Capacity < neededCapacity)
+			verts.Capacity = neededCapacity;
 
 		ApplyShadowZeroAlloc(verts, color, start, end, x, y);
 	}
