@@ -29,7 +29,7 @@ public class GarageScene : Singleton<GarageScene>
 
     public void InitializeGame()
     {
-        this.garagePlayerInstance = (GaragePlayer)ObjectPool.Spawn(this.garagePlayerInstance, this.garagePlayerInstance.transform.localPosition, base.transform);
+        this.garagePlayerInstance = (GaragePlayer)ObjectPool.Spawn(this.garagePlayerInstance, this.garagePlayerInstance.transform.localPosition, this.transform);
         this.garagePlayerInstance.SetRig(CharacterManager.Instance.SelectedCharacter.Player);
     }
 

@@ -14,12 +14,12 @@ public struct Handler
 
 	public void AddListener(UnityAction listener)
 	{
-		this.handler = (UnityAction)System.Delegate.Combine(this.handler, listener);
+		this.handler += listener;
 	}
 
 	public void RemoveListener(UnityAction listener)
 	{
-		this.handler = (UnityAction)System.Delegate.Remove(this.handler, listener);
+		this.handler -= listener;
 	}
 }
 
@@ -37,12 +37,12 @@ public struct Handler<T0>
 
 	public void AddListener(UnityAction<T0> listener)
 	{
-		this.handler = (UnityAction<T0>)System.Delegate.Combine(this.handler, listener);
+		this.handler += listener;
 	}
 
 	public void RemoveListener(UnityAction<T0> listener)
 	{
-		this.handler = (UnityAction<T0>)System.Delegate.Remove(this.handler, listener);
+		this.handler -= listener;
 	}
 }
 
@@ -60,11 +60,11 @@ public struct Handler<T0, T1>
 
 	public void AddListener(UnityAction<T0, T1> listener)
 	{
-		this.handler = (UnityAction<T0, T1>)System.Delegate.Combine(this.handler, listener);
+		this.handler += listener;
 	}
 
 	public void RemoveListener(UnityAction<T0, T1> listener)
 	{
-		this.handler = (UnityAction<T0, T1>)System.Delegate.Remove(this.handler, listener);
+		this.handler -= listener;
 	}
 }
