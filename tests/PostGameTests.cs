@@ -11,6 +11,15 @@ public class PostGameTests : Play
         WaitForPostGame();
     }
 
+    /// <summary>From the post-game into the next run, which ends in the post-game again.</summary>
+    void PlayAgain()
+    {
+        Tap("Canvas/PostGame/Play");
+        host.Wait(1.5f);
+        host.Swipe("up");
+        WaitForPostGame();
+    }
+
     [Fact]
     public void TheGiftPaysCoinsThenWaitsWithANotification()
     {
@@ -25,10 +34,7 @@ public class PostGameTests : Play
         var gift = UTNotifications.Manager.Instance.Scheduled.Single(n => n.id == (int)TorvaRa.NotificationID.FreeGift);
         Assert.InRange((gift.dueTime - System.DateTime.Now).TotalSeconds, 100, 120);
 
-        Tap("Canvas/PostGame/Play");
-        host.Wait(1.5f);
-        host.Swipe("up");
-        WaitForPostGame();
+        PlayAgain();
         Assert.Contains("Next gift in 1", Screen);
         Assert.DoesNotContain("You got", Screen);
         Assert.Null(Host.Find("Canvas/PostGame/Gift/Available/Content/Claim"));
@@ -49,10 +55,7 @@ public class PostGameTests : Play
         LaunchPastTutorial(coins: 40);
         EndRun();
         Assert.Contains("60 to go!", Screen);
-        Tap("Canvas/PostGame/Play");
-        host.Wait(1.5f);
-        host.Swipe("up");
-        WaitForPostGame();
+        PlayAgain();
         Tap("Canvas/PostGame/Ad/Available/Content/Watch");
         host.Wait(2);
         Assert.Equal(110, (int)PlayerManager.Instance.PlayerCoins);
@@ -70,10 +73,7 @@ public class PostGameTests : Play
         for (int run = 2; run <= 5; run++)
         {
             Assert.Null(Host.Find("Canvas/PostGame/Store"));
-            Tap("Canvas/PostGame/Play");
-            host.Wait(1.5f);
-            host.Swipe("up");
-            WaitForPostGame();
+            PlayAgain();
         }
         Assert.Contains("$2.99", Screen);
         Tap("Canvas/PostGame/Store/Ready/Content/Buy");
