@@ -368,7 +368,6 @@ namespace UnityEngine
         {
             normalizedTime = current.length > 0 ? elapsed / current.length : 1,
             length = current.length
-
         };
 
         void Enter(State s)
